@@ -133,7 +133,7 @@ namespace PelnoRen
         public static string GetReturnJsonData(ReturnData returnData)
         {
             // Keys are written in a fixed order. Each value passes through GetKeyValueFormat,
-            // which escapes double quotes only.
+            // which escapes it as a JSON string.
             StringBuilder sb = new StringBuilder();
             //返回结果
             string strJson = string.Empty;
@@ -161,8 +161,8 @@ namespace PelnoRen
             sb.Append(",");
             sb.Append(CommonFun.GetKeyValueFormat("kprq", returnData.strKPRQ));
             sb.Append(",");
-            // The whole invoice XML goes in as one JSON string value, so every quote inside it is
-            // escaped.
+            // The whole invoice XML goes in as one JSON string value, so every quote, backslash
+            // and line break inside it is escaped.
             sb.Append(CommonFun.GetKeyValueFormat("fpxml", returnData.strXmlData));
             sb.Append(",");
             sb.Append(CommonFun.GetKeyValueFormat("errmsg", returnData.strMsg));
@@ -1208,9 +1208,11 @@ namespace PelnoRen
             {
                 strData = "";
             }
-            // Only double quotes are escaped. Backslashes and control characters pass through
-            // unchanged.
+            // Backslashes, double quotes and control characters are escaped, so the value is a
+            // valid JSON string.
+            strData = strData.Replace("\\", "\\\\");
             strData = strData.Replace("\"", "\\\"");
+            strData = System.Text.RegularExpressions.Regex.Replace(strData, "[\\x00-\\x1f]", m => "\\u" + ((int)m.Value[0]).ToString("x4"));
             return strData;
         }
         //函数功能：获得返回Json字符串

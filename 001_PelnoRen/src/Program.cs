@@ -23,6 +23,8 @@ namespace PelnoRen
             // Logging is set again on every call, so a change to the log setting takes effect
             // without a restart.
             InitLog();
+            // The parsers read and write numbers with "." decimals, whatever the machine's culture.
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             if (string.IsNullOrEmpty(filePath))
             {
                 returnData.strCode = "1";
@@ -74,6 +76,7 @@ namespace PelnoRen
             string jsonData = string.Empty;
             UrlFun urlFun = new UrlFun();
             InitLog();
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             urlFun.AnalysisUrlData(url, param, ref jsonData);
             return jsonData;
         }
