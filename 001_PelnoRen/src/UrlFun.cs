@@ -92,9 +92,8 @@ namespace PelnoRen
                  hjje = CommonFun.GetJsonDataFormat(billRecord, "amount");
                 if (!string.IsNullOrEmpty(hjje))
                 {
-                    // The service sends amounts in cents: "12345" becomes "123.45". double.Parse
-                    // uses the current culture, so a non-numeric amount throws and the catch
-                    // returns -1.
+                    // The service sends amounts in cents: "12345" becomes "123.45". A non-numeric
+                    // amount throws and the catch returns -1.
                     hjje = (double.Parse(hjje) * 0.01).ToString("f2");
                 }
                  hjse = CommonFun.GetJsonDataFormat(billRecord, "tax_amount");

@@ -1,0 +1,244 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Writer;
+using Xunit;
+
+namespace PelnoRen.Tests
+{
+    // Each job goes through PelnoRen.Program, run from the folder that holds YSTool.exe.
+    public class InvoiceJobTests
+    {
+        public InvoiceJobTests()
+        {
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+        }
+
+        static string TempFile(string extension)
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+        }
+
+        // A one-page fully digital (数电) invoice laid out as the printed form is.
+        static string WriteDigitalPdfInvoice()
+        {
+            const double height = 396;
+            var builder = new PdfDocumentBuilder();
+            var cjk = builder.AddTrueTypeFont(File.ReadAllBytes("/usr/share/fonts/truetype/arphic-gbsn00lp/gbsn00lp.ttf"));
+            var latin = builder.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica);
+            var page = builder.AddPage(684, height);
+            Action<string, double, double> text = (s, x, top) =>
+            {
+                for (int i = 0, j; i < s.Length; i = j)
+                {
+                    bool ascii = s[i] < 128;
+                    for (j = i; j < s.Length && (s[j] < 128) == ascii; j++) { }
+                    var letters = page.AddText(s.Substring(i, j - i), 9, new PdfPoint(x, height - top), ascii ? latin : cjk);
+                    x = letters[letters.Count - 1].EndBaseLine.X;
+                }
+            };
+            text("电子发票（普通发票）", 250, 40);
+            text("发票号码：24110000000000000001", 480, 40);
+            text("开票日期：2024年01月02日", 480, 55);
+            text("名称：北京测试科技有限公司", 40, 90);
+            text("统一社会信用代码/纳税人识别号：91110000000000001A", 40, 110);
+            text("名称：上海销售有限公司", 360, 90);
+            text("统一社会信用代码/纳税人识别号：91310000000000002B", 360, 110);
+            foreach (var column in new[] { Tuple.Create("项目名称", 60), Tuple.Create("规格型号", 170), Tuple.Create("单位", 230), Tuple.Create("数量", 280),
+                Tuple.Create("单价", 350), Tuple.Create("金额", 440), Tuple.Create("税率/征收率", 500), Tuple.Create("税额", 600) })
+                text(column.Item1, column.Item2, 140);
+            text("*信息技术服务*技术服务费", 40, 160);
+            text("次", 230, 160); text("1", 285, 160); text("100", 350, 160); text("100.00", 440, 160); text("6%", 510, 160); text("6.00", 600, 160);
+            text("合", 60, 260); text("计", 110, 260); text("￥100.00", 440, 260); text("￥6.00", 600, 260);
+            text("价税合计（大写）壹佰零陆圆整", 40, 280); text("（小写）￥106.00", 450, 280);
+            text("备", 40, 310); text("注", 40, 330);
+            text("开票人：张三", 40, 370);
+            string path = TempFile(".pdf");
+            File.WriteAllBytes(path, builder.Build());
+            return path;
+        }
+
+        [Fact]
+        public void ReadsADigitalPdfInvoice()
+        {
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(WriteDigitalPdfInvoice()));
+
+            Assert.Equal("0", json["errcode"]);
+            Assert.Equal("成功", json["errmsg"]);
+            Assert.Equal("24110000000000000001", json["sdfphm"]);
+            Assert.Equal("北京测试科技有限公司", json["gfmc"]);
+            Assert.Equal("91110000000000001A", json["gfsh"]);
+            Assert.Equal("上海销售有限公司", json["xfmc"]);
+            Assert.Equal("91310000000000002B", json["xfsh"]);
+            Assert.Equal("2024年01月02日", json["kprq"]);
+            string fpxml = (string)json["fpxml"];
+            Assert.Contains("<SPMC>*信息技术服务*技术服务费</SPMC>", fpxml);
+            Assert.Contains("<JE>100.00</JE>", fpxml);
+            Assert.Contains("<SE>6.00</SE>", fpxml);
+            Assert.Contains("<JSHJ>106.00</JSHJ>", fpxml);
+        }
+
+        static string WriteOfd(params Tuple<string, string>[] entries)
+        {
+            string path = TempFile(".ofd");
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            {
+                foreach (var entry in entries)
+                {
+                    using (var writer = new StreamWriter(zip.CreateEntry(entry.Item1).Open(), new UTF8Encoding(false)))
+                        writer.Write(entry.Item2);
+                }
+            }
+            return path;
+        }
+
+        [Fact]
+        public void ReadsAnOfdInvoiceOfTheOldLayout()
+        {
+            string ofd = WriteOfd(
+                Tuple.Create("Doc_0/Pages/Page_0/Content.xml", "<Page/>"),
+                Tuple.Create("Doc_0/Attachs/original_invoice.xml",
+                    "<eInvoice xmlns:fp=\"urn:fp\"><fp:InvoiceCode>011002000111</fp:InvoiceCode><fp:InvoiceNo>12345678</fp:InvoiceNo>" +
+                    "<fp:IssueDate>2023年05月06日</fp:IssueDate><fp:MachineNo>661234567890</fp:MachineNo>" +
+                    "<fp:Buyer><fp:BuyerName>买方公司</fp:BuyerName><fp:BuyerTaxID>91110000000000003C</fp:BuyerTaxID></fp:Buyer>" +
+                    "<fp:Seller><fp:SellerName>卖方公司</fp:SellerName><fp:SellerTaxID>91310000000000004D</fp:SellerTaxID></fp:Seller>" +
+                    "<fp:TaxExclusiveTotalAmount>200.00</fp:TaxExclusiveTotalAmount><fp:TaxTotalAmount>26.00</fp:TaxTotalAmount>" +
+                    "<fp:TaxInclusiveTotalAmount>226.00</fp:TaxInclusiveTotalAmount><fp:Note>备注</fp:Note>" +
+                    "<fp:GoodsInfos><fp:GoodsInfo><fp:Item>*办公用品*纸</fp:Item><fp:Quantity>2</fp:Quantity><fp:Price>100</fp:Price>" +
+                    "<fp:Amount>200.00</fp:Amount><fp:TaxScheme>13%</fp:TaxScheme><fp:TaxAmount>26.00</fp:TaxAmount></fp:GoodsInfo></fp:GoodsInfos></eInvoice>"));
+
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(ofd));
+
+            Assert.Equal("0", json["errcode"]);
+            Assert.Equal("011002000111", json["fpdm"]);
+            Assert.Equal("12345678", json["fphm"]);
+            Assert.Equal("661234567890", json["jqbh"]);
+            Assert.Equal("买方公司", json["gfmc"]);
+            Assert.Equal("91310000000000004D", json["xfsh"]);
+            Assert.Contains("<SPMC>*办公用品*纸</SPMC>", (string)json["fpxml"]);
+            Assert.Contains("<SE>26.00</SE>", (string)json["fpxml"]);
+        }
+
+        [Fact]
+        public void ReadsAnOfdInvoiceOfTheDigitalLayout()
+        {
+            const string ns = "xmlns:ofd=\"http://www.ofdspec.org/2016\"";
+            string[] texts = { "", "24320000000000000009", "2024年03月04日", "数电买方", "91110000000000005E", "数电卖方", "91310000000000006F",
+                "*餐饮服务*餐费", "1", "50", "50.00", "6%", "3.00", "53.00", "50.00", "3.00" };
+            var content = new StringBuilder("<ofd:Page " + ns + "><ofd:Content><ofd:Layer>");
+            for (int i = 1; i < texts.Length; i++)
+                content.Append("<ofd:TextObject ID=\"" + (i + 10) + "\"><ofd:TextCode X=\"0\" Y=\"0\">" + texts[i] + "</ofd:TextCode></ofd:TextObject>");
+            content.Append("</ofd:Layer></ofd:Content></ofd:Page>");
+            Func<string, int, string> tag = (name, i) => "<ofd:" + name + "><ofd:ObjectRef>" + (i + 10) + "</ofd:ObjectRef></ofd:" + name + ">";
+            string tags = "<ofd:root " + ns + ">" + tag("InvoiceNo", 1) + tag("IssueDate", 2) +
+                "<ofd:Buyer>" + tag("BuyerName", 3) + tag("BuyerTaxID", 4) + "</ofd:Buyer><ofd:Seller>" + tag("SellerName", 5) + tag("SellerTaxID", 6) + "</ofd:Seller>" +
+                "<ofd:GoodsInfos>" + tag("Item", 7) + tag("Quantity", 8) + tag("Price", 9) + tag("Amount", 10) + tag("TaxScheme", 11) + tag("TaxAmount", 12) + "</ofd:GoodsInfos>" +
+                tag("TaxInclusiveTotalAmount", 13) + tag("TaxExclusiveTotalAmount", 14) + tag("TaxTotalAmount", 15) + "</ofd:root>";
+            string ofd = WriteOfd(
+                Tuple.Create("Doc_0/Pages/Page_0/Content.xml", content.ToString()),
+                Tuple.Create("Doc_0/Tags/CustomTag.xml", tags),
+                Tuple.Create("Doc_0/Tpls/Tpl_0/Content.xml", "<ofd:Page " + ns + "><ofd:Content>电子发票（普通发票）</ofd:Content></ofd:Page>"));
+
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(ofd));
+
+            Assert.Equal("0", json["errcode"]);
+            Assert.Equal("24320000000000000009", json["sdfphm"]);
+            Assert.Equal("2024年03月04日", json["kprq"]);
+            Assert.Equal("数电买方", json["gfmc"]);
+            Assert.Equal("91310000000000006F", json["xfsh"]);
+            string fpxml = (string)json["fpxml"];
+            Assert.Contains("<FPLX>数电普通发票</FPLX>", fpxml);
+            Assert.Contains("<SPMC>*餐饮服务*餐费</SPMC>", fpxml);
+            Assert.Contains("<JE>50.00</JE>", fpxml);
+        }
+
+        [Fact]
+        public void ReadsAnXmlEInvoice()
+        {
+            string path = TempFile(".xml");
+            File.WriteAllText(path,
+                "<EInvoice><Header><InherentLabel><EInvoiceType>电子发票</EInvoiceType><GeneralOrSpecialVAT>专用发票</GeneralOrSpecialVAT></InherentLabel></Header>" +
+                "<EInvoiceData><SellerInformation><SellerIdNum>91310000000000008H</SellerIdNum><SellerName>XML卖方</SellerName></SellerInformation>" +
+                "<BuyerInformation><BuyerIdNum>91110000000000007G</BuyerIdNum><BuyerName>XML买方</BuyerName></BuyerInformation>" +
+                "<BasicInformation><TotalAmWithoutTax>300.00</TotalAmWithoutTax><TotalTaxAm>39.00</TotalTaxAm><TotalTax-includedAmount>339.00</TotalTax-includedAmount></BasicInformation>" +
+                "<IssuItemInformation><ItemName>*电子设备*键盘</ItemName><Quantity>3</Quantity><UnPrice>100</UnPrice><Amount>300.00</Amount><TaxRate>0.13</TaxRate><ComTaxAm>39.00</ComTaxAm></IssuItemInformation>" +
+                "</EInvoiceData><TaxSupervisionInfo><InvoiceNumber>24440000000000000077</InvoiceNumber><IssueTime>2024-07-08</IssueTime></TaxSupervisionInfo></EInvoice>",
+                new UTF8Encoding(false));
+
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(path));
+
+            Assert.Equal("0", json["errcode"]);
+            Assert.Equal("24440000000000000077", json["sdfphm"]);
+            Assert.Equal("XML买方", json["gfmc"]);
+            Assert.Equal("91310000000000008H", json["xfsh"]);
+            Assert.Contains("<FPLX>数电专用发票</FPLX>", (string)json["fpxml"]);
+            Assert.Contains("<SPMC>*电子设备*键盘</SPMC>", (string)json["fpxml"]);
+        }
+
+        // Serves one reply to one POST on a loopback port and hands back what was posted.
+        static Task<string> ServeOnce(string reply, out string url)
+        {
+            var listener = new HttpListener();
+            int port = new Random().Next(20000, 60000);
+            url = "http://127.0.0.1:" + port + "/bill/";
+            listener.Prefixes.Add(url);
+            listener.Start();
+            return Task.Run(() =>
+            {
+                var context = listener.GetContext();
+                string posted = new StreamReader(context.Request.InputStream).ReadToEnd();
+                byte[] body = Encoding.UTF8.GetBytes(reply);
+                context.Response.ContentLength64 = body.Length;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+                listener.Stop();
+                return posted;
+            });
+        }
+
+        [Fact]
+        public async Task FetchesInvoiceDataFromAUrl()
+        {
+            string url;
+            var posted = ServeOnce("{\"retcode\":0,\"retmsg\":\"ok\",\"bill_record\":{\"bill_code\":\"044001900111\",\"bill_num\":\"87654321\"," +
+                "\"time\":\"20240910\",\"amount\":12345,\"tax_amount\":1605,\"total_amount\":13950}}", out url);
+
+            var json = ProgramTests.Json(new Program().GetUrlDataInfo(url, "code=abc"));
+
+            Assert.Equal("code=abc", await posted);
+            Assert.Equal("0", json["errcode"]);
+            Assert.Equal("044001900111", json["fpdm"]);
+            Assert.Equal("87654321", json["fphm"]);
+            Assert.Equal("123.45", json["hjje"]);
+            Assert.Equal("16.05", json["hjse"]);
+            Assert.Equal("139.50", json["jshj"]);
+        }
+
+        [Fact]
+        public void AUrlReplyWithAnErrorRetcodeAnswersThatCode()
+        {
+            string url;
+            ServeOnce("{\"retcode\":5,\"retmsg\":\"nobill\"}", out url);
+
+            var json = ProgramTests.Json(new Program().GetUrlDataInfo(url, "code=abc"));
+
+            Assert.Equal("5", json["errcode"]);
+            Assert.Equal("nobill", json["errmsg"]);
+        }
+
+        [Fact]
+        public void Base64RoundTripsAndBadInputGivesEmpty()
+        {
+            var program = new Program();
+            string encoded = program.OperateToolEncryptBase64("发票 abc");
+
+            Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes("发票 abc")), encoded);
+            Assert.Equal("发票 abc", program.OperateToolDecodeBase64(encoded));
+            Assert.Equal("", program.OperateToolDecodeBase64("not base64!"));
+        }
+    }
+}
