@@ -124,6 +124,8 @@ namespace UtilityClass {
         public static string SEARCH_DISPLAY_FLAG;
 
         public const string MESSAGE_CAPTION = "SylaRo ECM";
+        public const string SylaRo_ECM = MESSAGE_CAPTION;
+        public const string VIEW_SYLARO_ISSUE_RFI_INBROWSER_MSGTITLE = "View SylaRo Issue/RFI in browser";
 
         //Server Type Urls
         public static string SYLARO_CLOUD_SERVER_URL = "https://enterprise.erpcloud.example/prod/MSPluginWebService/resources/MSPluginWS/";

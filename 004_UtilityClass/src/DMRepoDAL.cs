@@ -69,10 +69,17 @@ namespace UtilityClass
         }
 
         //Builds the request URL for a web service method with the encrypted parameters
+        // The base URL ends with the "/" that separates it from the method name.
+        private static string GetBaseURL()
+        {
+            string baseURL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
+            if (baseURL != "" && !baseURL.EndsWith("/")) baseURL += "/";
+            return baseURL;
+        }
+
         public string GetURL(string methodName, Dictionary<string, string> args)
         {
-            BASE_URL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
-            if (BASE_URL != "" && !BASE_URL.EndsWith("/")) BASE_URL += "/";
+            BASE_URL = GetBaseURL();
             string URL = BASE_URL + methodName + "?";
             string sequence = "";
             try
@@ -266,7 +273,7 @@ namespace UtilityClass
             errmsg = "";
             try
             {
-                BASE_URL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
+                BASE_URL = GetBaseURL();
                 Uri uri = new Uri(BASE_URL + "createOnlyIssue");
                 string userNametemp = ConfigurationHandler.EncryptStringUsingTripleDES(userName);
                 string userNameBase64 = Convert.ToBase64String(Encoding.ASCII.GetBytes(userNametemp));
@@ -296,6 +303,7 @@ namespace UtilityClass
                     while (e.InnerException != null) e = e.InnerException;
                 }
                 Log.WriteLog("DMRepoDAL", "createOnlyIssues", e.Message, LogType.EXCEPTION);
+                mreForUploadDoc.Set();
             }
         }
         private void wc_UploadStringCompletedForUploadIssue(object sender, UploadStringCompletedEventArgs e, long id)
@@ -356,7 +364,7 @@ namespace UtilityClass
                 }
                 catch (Exception exc)
                 {
-                    errTypeForUploadDoc = exc.Message + Environment.NewLine + exc.StackTrace;
+                    errMsgUploadDoc = exc.Message + Environment.NewLine + exc.StackTrace;
                     if (exc.Message.Contains("The remote server returned an error: (503) Server Unavailable.") || exc.Message.Contains("Unable to connect to the remote server"))
                     {
                         resultForUploadDoc = "Not able to connect with SylaRo server. Please try later.";
@@ -387,7 +395,7 @@ namespace UtilityClass
 
             try
             {
-                BASE_URL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
+                BASE_URL = GetBaseURL();
                 Uri uri = new Uri(BASE_URL + "createOnlyRfiV2");
                 string userNametemp = ConfigurationHandler.EncryptStringUsingTripleDES(userName);
                 string userNameBase64 = Convert.ToBase64String(Encoding.ASCII.GetBytes(userNametemp));
@@ -496,7 +504,7 @@ namespace UtilityClass
                 }
                 catch (Exception exc)
                 {
-                    errTypeForUploadDoc = exc.Message + Environment.NewLine + exc.StackTrace;
+                    errMsgUploadDoc = exc.Message + Environment.NewLine + exc.StackTrace;
                     if (exc.Message.Contains("The remote server returned an error: (503) Server Unavailable.") || exc.Message.Contains("Unable to connect to the remote server"))
                     {
                         resultForUploadDoc = "Not able to connect with SylaRo server. Please try later.";
@@ -651,7 +659,7 @@ namespace UtilityClass
             try
             {
                 responseFromUploadingAttachmentsAsync = "";
-                Uri uri = new Uri(CC.GetValueFromConfigFile(CC.WEBSERVICE_URL) + "createAsyncAttachment");
+                Uri uri = new Uri(GetBaseURL() + "createAsyncAttachment");
                 MultipartPost mpPost = new MultipartPost();
                 //Upload the files
                 byte[] fileContent = System.IO.File.ReadAllBytes(sUploadFilePath);
@@ -981,7 +989,7 @@ namespace UtilityClass
 
             try
             {
-                BASE_URL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
+                BASE_URL = GetBaseURL();
 
                 Uri uri = new Uri(BASE_URL + "createOnlyIssueV2");
                 string userNametemp = ConfigurationHandler.EncryptStringUsingTripleDES(userName);
@@ -1019,6 +1027,7 @@ namespace UtilityClass
                     while (e.InnerException != null) e = e.InnerException;
                 }
                 Log.WriteLog("DMRepoDAL", "createOnlyIssues", e.Message, LogType.EXCEPTION);
+                mreForUploadDoc.Set();
             }
         }
 
@@ -1030,7 +1039,7 @@ namespace UtilityClass
             List<IssueListItems> obj = new List<IssueListItems>();
             try
             {
-                BASE_URL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
+                BASE_URL = GetBaseURL();
 
                 Uri uri = new Uri(BASE_URL + "getEcmIssueInfo");
 
@@ -1226,7 +1235,7 @@ namespace UtilityClass
             List<ViewpointThumbnail> obj = new List<ViewpointThumbnail>();
             try
             {
-                BASE_URL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
+                BASE_URL = GetBaseURL();
 
                 Uri uri = new Uri(BASE_URL + "getNavisDocThumbnailV2");
 
@@ -1323,7 +1332,7 @@ namespace UtilityClass
             List<RFIListItems> obj = new List<RFIListItems>();
             try
             {
-                BASE_URL = CC.GetValueFromConfigFile(CC.WEBSERVICE_URL);
+                BASE_URL = GetBaseURL();
 
                 Uri uri = new Uri(BASE_URL + "getEcmRfiInfo");
 
@@ -1689,7 +1698,7 @@ namespace UtilityClass
             try
             {
                 //Create upload URI
-                var uploadUri = new Uri(CC.GetValueFromConfigFile(CC.WEBSERVICE_URL) + "uploadfileNew");
+                var uploadUri = new Uri(GetBaseURL() + "uploadfileNew");
                 string resultForECMCompressedUpload = "";
                 string errMsgForECMCompressedUpload = "";
                 //response parameters
@@ -1836,7 +1845,7 @@ namespace UtilityClass
                 string uploadRevErrorMessage = "";
 
                 //Create upload URI
-                var uploadUri = new Uri(ConfigurationHandler.GetValueFromConfigFile(ConfigurationHandler.WEBSERVICE_URL) + "uploadSynchRev");
+                var uploadUri = new Uri(GetBaseURL() + "uploadSynchRev");
 
                 String _strCompressedFileNameWithoutAdtnlFileExtnsn = Path.GetFileNameWithoutExtension(compressedFilePath);
                 String _strFileNameWOExtension = Path.GetFileNameWithoutExtension(_strCompressedFileNameWithoutAdtnlFileExtnsn);
@@ -2004,6 +2013,7 @@ namespace UtilityClass
                             {
                                 ecmDocObj.id = Convert.ToInt64(testInfoObj.Element(NPSLOCAL + "ecmdOraseq").Value);
                             }
+                            ecmDocObj.objectOraseq = testInfoObj.Element(NPSLOCAL + "ecmdOraseq").Value;
                             ecmDocObj.isRevision = true;
                             ecmDocObj.projectType = "PM";
                             ecmDocObj.Title = testInfoObj.Element(NPSLOCAL + "ecmdTitle").Value;

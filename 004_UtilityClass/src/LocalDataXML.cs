@@ -58,7 +58,7 @@ namespace UtilityClass
                     // GetDirectoryName of the roaming ApplicationData folder gives its parent
                     // folder. The per-user folder is created under that parent.
                     path = Path.Combine(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)),
-                        ConfigurationHandler.LOCAL_DATA_PATH + ConfigurationHandler.userName);
+                        ConfigurationHandler.LOCAL_DATA_PATH + UtilityFunctions.RemoveTennantIdFromUserName(ConfigurationHandler.userName));
 
                     if (!Directory.Exists(path))
                     {
@@ -210,7 +210,7 @@ namespace UtilityClass
             {
                 XElement userDetailsXml = null;
                 string path = Path.Combine(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)),
-                        ConfigurationHandler.LOCAL_DATA_PATH + ConfigurationHandler.userName);
+                        ConfigurationHandler.LOCAL_DATA_PATH + UtilityFunctions.RemoveTennantIdFromUserName(ConfigurationHandler.userName));
                 string serviceURL = ConfigurationHandler.GetValueFromConfigFile(ConfigurationHandler.WEBSERVICE_URL);
                 try
                 {
@@ -357,7 +357,7 @@ namespace UtilityClass
                 try
                 {
                     path = Path.Combine(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)),
-                        ConfigurationHandler.LOCAL_DATA_PATH + ConfigurationHandler.userName);
+                        ConfigurationHandler.LOCAL_DATA_PATH + UtilityFunctions.RemoveTennantIdFromUserName(ConfigurationHandler.userName));
 
                     if (!Directory.Exists(path))
                     {
@@ -481,7 +481,7 @@ namespace UtilityClass
             {
                 XElement userDetailsXml = null;
                 string path = Path.Combine(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)),
-                        ConfigurationHandler.LOCAL_DATA_PATH + ConfigurationHandler.userName);
+                        ConfigurationHandler.LOCAL_DATA_PATH + UtilityFunctions.RemoveTennantIdFromUserName(ConfigurationHandler.userName));
                 string serviceURL = ConfigurationHandler.GetValueFromConfigFile(ConfigurationHandler.WEBSERVICE_URL);
                 try
                 {

@@ -69,6 +69,12 @@ namespace UtilityClass
             }
         }
 
+        //Writing log for Exceptions, to the EXCEPTION file.
+        public static bool WriteLog(string fileName, string functionName, string sLogMessage)
+        {
+            return WriteLog(fileName, functionName, sLogMessage, LogType.EXCEPTION);
+        }
+
         //Creating Log File
         public static bool WriteLogFile(string fileName, string functionName, string sLogMessage, string sLogFilePath, LogType oLogType)
         {

@@ -253,7 +253,14 @@ namespace UtilityClass
     public enum LogType
     {
         MESSAGE = 0,
-        EXCEPTION = 1
+        EXCEPTION = 1,
+        Error = 2,
+        ERROR = 3,
+        SEVERE = 4,
+        Mobile = 5,
+        Trace = 6,
+        Local = 7,
+        Desktop = 8
     }
     public class ViewpointThumbnail
     {
