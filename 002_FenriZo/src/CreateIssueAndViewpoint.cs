@@ -582,7 +582,7 @@ namespace FenriZo
                                                                         _IssueResponsibility.IssueRespContactCode,
                                                                         _IssueResponsibility.IssueRespPartnName,
                                                                         _IssueResponsibility.IssueRespAbbrevPartnCode,
-                                                                        ref result, ref errType, ref errmsg));
+                                                                        out result, out errType, out errmsg));
                     threadForAsync.Start();
                     dal.mreForUploadDoc.WaitOne();
 
@@ -607,7 +607,7 @@ namespace FenriZo
                         string filename = string.Empty;
                         string defaultFolderID = dal.GetProjectDefaultFolder(ConfigurationHandler.userName, ConfigurationHandler.password,
                                                                             _selectedProject.ID.ToString(), "DMISSUE",
-                                                                            ref result, ref errType, ref errmsg);
+                                                                            out result, out errType, out errmsg);
                         // A failed folder lookup is only reported, not treated as fatal. The
                         // empty-folder check below is what actually prevents the upload.
                         if (result != "success")
@@ -1059,7 +1059,7 @@ namespace FenriZo
                                                                         _RFIResponsibility.IssueRespContactCode,
                                                                         _RFIResponsibility.IssueRespPartnName,
                                                                         _RFIResponsibility.IssueRespAbbrevPartnCode,
-                                                                        ref result, ref errType, ref errmsg));
+                                                                        out result, out errType, out errmsg));
                     threadForAsync.Start();
                     dal.mreForUploadDoc.WaitOne();
 
@@ -1078,7 +1078,7 @@ namespace FenriZo
                         string filename = string.Empty;
                         string defaultFolderID = dal.GetProjectDefaultFolder(ConfigurationHandler.userName, ConfigurationHandler.password,
                                                                             _selectedProject.ID.ToString(), "PMRFI",
-                                                                            ref result, ref errType, ref errmsg);
+                                                                            out result, out errType, out errmsg);
                         if (result != "success")
                         {
                             ErrorBox.Show("SylaRo ECM", result, errmsg, SystemIcons.Error);

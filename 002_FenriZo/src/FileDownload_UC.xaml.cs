@@ -336,7 +336,7 @@ namespace FenriZo
                 if (!string.IsNullOrEmpty(_strFolderPath) && Directory.Exists(_strFolderPath))
                 {
                     Process.Start("explorer.exe", _strFolderPath);
-                    string modelFilePath = Path.Combine(m_strFullFilePath, m_ecmDoc.fullName);
+                    string modelFilePath = Path.Combine(m_strFullFilePath, UtilityFunctions.SanitizeFileName(m_ecmDoc.fullName));
                     if (!File.Exists(modelFilePath))
                     {
                         MessageBox.Show("The file is either renamed, moved or deleted '"+ m_ecmDoc.fullName +"'", "Open Folder");
@@ -362,7 +362,7 @@ namespace FenriZo
         {
             try
             {
-                string modelFile = Path.Combine(m_strFullFilePath, m_ecmDoc.fullName);
+                string modelFile = Path.Combine(m_strFullFilePath, UtilityFunctions.SanitizeFileName(m_ecmDoc.fullName));
                 if (!string.IsNullOrEmpty(modelFile) && File.Exists(modelFile))
                 {
                     Autodesk.Navisworks.Api.Document doc = null;

@@ -150,7 +150,7 @@ namespace FenriZo
                 // Returns one entry per document id: a presence flag, an object key, the current
                 // revision number and the full server name. statusCode and statusMessage are
                 // filled by reference and are not read afterwards.
-                Dictionary<string, Tuple<bool, string, string, string>> dictOFMDocsPresenceOnServer = m_objDAL.getDocIdStatusV2(ConfigurationHandler.userName, ConfigurationHandler.password, Convert.ToString(m_uploadToProj.ID), xmlDocId, ref statusCode, ref statusMessage, ConfigurationHandler.DOCTYPE_BIM);
+                Dictionary<string, Tuple<bool, string, string, string>> dictOFMDocsPresenceOnServer = m_objDAL.getDocIdStatusV2(ConfigurationHandler.userName, ConfigurationHandler.password, Convert.ToString(m_uploadToProj.ID), xmlDocId, out statusCode, out statusMessage, ConfigurationHandler.DOCTYPE_BIM);
                 // The result is looked up by the same trimmed title that was put into the request
                 // XML, so the two must stay identical.
                 if (dictOFMDocsPresenceOnServer != null && dictOFMDocsPresenceOnServer.Count > 0 && dictOFMDocsPresenceOnServer[_pmdID] != null)

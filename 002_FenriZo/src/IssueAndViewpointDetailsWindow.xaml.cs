@@ -418,6 +418,8 @@ namespace FenriZo
         {
             try
             {
+                // The issue form values saved by a failed create, offered back in ContentRendered.
+                _objUserDetailsForIssueWithStatus = new LocalDataXml().GetUserDetails();
             }
             catch (Exception ex)
             {

@@ -201,13 +201,13 @@ namespace FenriZo
                 // guards the server call.
                 if (!string.IsNullOrEmpty(strUUIDS))
                 {
-                    _lstIssueInfoItems = dal.getIssueInfoData(ConfigurationHandler.userName, ConfigurationHandler.password, strUUIDS, ref issueLogErr, ref issueStatusErr, ref issueSeverityErr);
+                    _lstIssueInfoItems = dal.getIssueInfoData(ConfigurationHandler.userName, ConfigurationHandler.password, strUUIDS, out issueLogErr, out issueStatusErr, out issueSeverityErr);
                 }
                 // A null or empty result from the server means either an error or no linked
                 // issues. Both cases show a message instead of the list.
                 if (_lstIssueInfoItems != null && _lstIssueInfoItems.Count > 0)
                 {
-                    _lstVPThumbnails = dal.getViewpointThumbnail(ConfigurationHandler.userName, ConfigurationHandler.password, strUUIDS, ref issueRespErr, ref vpThumnailErr, ref vpThumnailResult);
+                    _lstVPThumbnails = dal.getViewpointThumbnail(ConfigurationHandler.userName, ConfigurationHandler.password, strUUIDS, out issueRespErr, out vpThumnailErr, out vpThumnailResult);
                     if (_lstVPThumbnails != null && _lstVPThumbnails.Count > 0)
                     {
                         foreach (ViewpointThumbnail item in _lstVPThumbnails)

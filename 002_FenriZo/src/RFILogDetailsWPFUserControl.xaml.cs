@@ -286,7 +286,7 @@ namespace FenriZo
                 // error box is shown with empty text.
                 if (!string.IsNullOrEmpty(strPMItemObjId))
                 {
-                    strPMURL = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "PMRFI", strPMItemObjId, ref responseXML, ref responseStatus, ref responseMessage);
+                    strPMURL = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "PMRFI", strPMItemObjId, out responseXML, out responseStatus, out responseMessage);
                 }
 
                 // Success is read from responseXML, not responseStatus; any other value, including

@@ -264,14 +264,14 @@ namespace FenriZo
 
                 if (!string.IsNullOrEmpty(_strUuIds))
                 {
-                    _lstRFIInfoItems = dal.getRFIInfoData(ConfigurationHandler.userName, ConfigurationHandler.password, _strUuIds, ref resultRFIDetails, ref strErrRFIDetailsMsg, ref strWarningRFIDetails);
+                    _lstRFIInfoItems = dal.getRFIInfoData(ConfigurationHandler.userName, ConfigurationHandler.password, _strUuIds, out resultRFIDetails, out strErrRFIDetailsMsg, out strWarningRFIDetails);
                 }
 
                 // Thumbnails are requested only when at least one RFI came back. An empty or null
                 // RFI result skips straight to the message branch.
                 if (_lstRFIInfoItems != null && _lstRFIInfoItems.Count > 0)
                 {
-                    _lstVPThumbnails = dal.getViewpointThumbnail(ConfigurationHandler.userName, ConfigurationHandler.password, _strUuIds, ref resultVpThumb, ref strErrVpThumbMsg, ref strWarningVpThumb);
+                    _lstVPThumbnails = dal.getViewpointThumbnail(ConfigurationHandler.userName, ConfigurationHandler.password, _strUuIds, out resultVpThumb, out strErrVpThumbMsg, out strWarningVpThumb);
 
                     if (_lstVPThumbnails != null && _lstVPThumbnails.Count > 0)
                     {

@@ -75,7 +75,7 @@ namespace FenriZo
         /// A variable to hold an instance of the settings window, for being able to determine whether we need to create a new Setting window, anymore,
         /// to get away from the restriction set by the Navisworks API in the number of plugin windows that can exist at a time.
         /// </summary>
-        Settings m_objSettingsWindow = null;
+        ServerConfiguration m_objSettingsWindow = null;
 
         // The names follow the ProgId fragments matched in DisplayPMItemInBrowser; "none" sends
         // the link to the default case.
@@ -434,7 +434,7 @@ namespace FenriZo
                 string nextpage = "";
                 string url = "";
 
-                dal.GetWebServiceFlags(UtilityClass.ConfigurationHandler.userName, UtilityClass.ConfigurationHandler.password,ref isSuccess, ref nextpage, ref url);
+                dal.GetWebServiceFlags(UtilityClass.ConfigurationHandler.userName, UtilityClass.ConfigurationHandler.password,out isSuccess, out nextpage, out url);
                 _animation.StopAnimation();
 
                 if (isSuccess != "success")
@@ -614,7 +614,7 @@ namespace FenriZo
                 // error box is shown with that empty text.
                 if (!string.IsNullOrEmpty(os) && !string.IsNullOrEmpty(syspkLongHash))
                 {
-                     strurl = dal.GetPMItemJSPURL(UtilityClass.ConfigurationHandler.userName, UtilityClass.ConfigurationHandler.password, os, syspkLongHash, ref AuthenticateFlag, ref dbid, ref strNewUrl);
+                     strurl = dal.GetPMItemJSPURL(UtilityClass.ConfigurationHandler.userName, UtilityClass.ConfigurationHandler.password, os, syspkLongHash, out AuthenticateFlag, out dbid, out strNewUrl);
                 }
 
                 if (AuthenticateFlag != "success")
