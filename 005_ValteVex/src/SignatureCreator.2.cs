@@ -793,7 +793,7 @@ namespace ValteVex
                                 //调用签名函数
                                 bool signResult = m_externSign.PackageDigitalSignature(package, m_signCertEncode,
                                     m_signHashAlgo, m_manifestHashAlgo,
-                                    signatureID, validImageB64, invalidImageB64, invalidImageB64, m_tsaUrl,
+                                    signatureID, m_sealBase64, validImageB64, invalidImageB64, m_tsaUrl,
                                     m_tsaHashAlgo,m_signCertPwd);
 
                                 return signResult;

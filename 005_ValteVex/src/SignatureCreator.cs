@@ -318,6 +318,7 @@ namespace ValteVex
         public void SetReason(string reason)
         {
             this.m_reason = reason;
+            m_externSign.Reason = reason;
         }
 
         /// <summary>
@@ -470,7 +471,8 @@ namespace ValteVex
         {
             //证书字符串
 
-            byte[] certNetiveString = Convert.FromBase64String(m_signCertEncode);
+            // SelectCert's encoding keeps its header lines; only the Base64 between them is decoded.
+            byte[] certNetiveString = Convert.FromBase64String(System.Text.RegularExpressions.Regex.Replace(m_signCertEncode, "-----[^-]*-----", ""));
 
 
             IntPtr signCertdata = Marshal.AllocHGlobal(certNetiveString.Length);

@@ -16,7 +16,7 @@ namespace ValteVex
     [Guid("202C42C3-7BC7-4C0D-8AB0-7BC922ECBA71")]
     [ProgId("EvbeTor.SignatureVerifier")]
     [ClassInterface(ClassInterfaceType.None)]
-    public class SignatureVerifier : ISignatureVerifier
+    public partial class SignatureVerifier : ISignatureVerifier
     {
         #region 常量
 
