@@ -183,7 +183,10 @@ namespace PelnoRen.Tests
         static Task<string> ServeOnce(string reply, out string url)
         {
             var listener = new HttpListener();
-            int port = new Random().Next(20000, 60000);
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             url = "http://127.0.0.1:" + port + "/bill/";
             listener.Prefixes.Add(url);
             listener.Start();
