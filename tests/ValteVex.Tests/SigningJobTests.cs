@@ -123,6 +123,22 @@ namespace ValteVex.Tests
         }
 
         [Fact]
+        public void AnSm2CertificateSignsWithSm3()
+        {
+            BcCertificate certificate;
+            var creator = new SignatureCreator();
+            creator.SetSignDocumnet(TestDocuments.Docx("x"), "");
+            Assert.True(creator.SetSignCert(TestDocuments.Pkcs12("SM2 Signer", out certificate, true), AlgoConst.Sm3WithSM2, null, TestDocuments.Password));
+            string signed = TestDocuments.TempPath(".docx");
+
+            Assert.True(creator.SignDocumentInvisible(signed), creator.GetLastErrorInfo());
+            SignatureVerifier verifier = Verifier(signed);
+            Assert.True(verifier.VerifySignatureByNum(1, 0));
+            Assert.Equal("SM3", verifier.GetHashAlgorithm());
+            Assert.Equal("SM2 Signer", verifier.GetSignName());
+        }
+
+        [Fact]
         public void ASecondSignatureKeepsTheFirstValid()
         {
             BcCertificate certificate;

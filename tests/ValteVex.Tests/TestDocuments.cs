@@ -28,13 +28,24 @@ namespace ValteVex.Tests
             return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
         }
 
-        // A self-signed RSA certificate for commonName and its PKCS#12, Base64.
-        public static string Pkcs12(string commonName, out BcCertificate certificate)
+        // A self-signed RSA (or SM2) certificate for commonName and its PKCS#12, Base64.
+        public static string Pkcs12(string commonName, out BcCertificate certificate, bool sm2 = false)
         {
             var random = new SecureRandom();
-            var generator = new RsaKeyPairGenerator();
-            generator.Init(new KeyGenerationParameters(random, 2048));
-            AsymmetricCipherKeyPair keys = generator.GenerateKeyPair();
+            AsymmetricCipherKeyPair keys;
+            if (sm2)
+            {
+                var curve = Org.BouncyCastle.Asn1.GM.GMNamedCurves.GetByName("sm2p256v1");
+                var generator = new ECKeyPairGenerator();
+                generator.Init(new Org.BouncyCastle.Crypto.Parameters.ECKeyGenerationParameters(new Org.BouncyCastle.Crypto.Parameters.ECDomainParameters(curve), random));
+                keys = generator.GenerateKeyPair();
+            }
+            else
+            {
+                var generator = new RsaKeyPairGenerator();
+                generator.Init(new KeyGenerationParameters(random, 2048));
+                keys = generator.GenerateKeyPair();
+            }
             var name = new X509Name("CN=" + commonName + ", O=Test");
             var builder = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
             builder.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
@@ -43,7 +54,7 @@ namespace ValteVex.Tests
             builder.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             builder.SetNotAfter(DateTime.UtcNow.AddYears(1));
             builder.SetPublicKey(keys.Public);
-            certificate = builder.Generate(new Asn1SignatureFactory("SHA256WITHRSA", keys.Private, random));
+            certificate = builder.Generate(new Asn1SignatureFactory(sm2 ? "SM3WITHSM2" : "SHA256WITHRSA", keys.Private, random));
             Pkcs12Store store = new Pkcs12StoreBuilder().Build();
             store.SetKeyEntry("signer", new AsymmetricKeyEntry(keys.Private), new[] { new X509CertificateEntry(certificate) });
             using (var output = new MemoryStream())
