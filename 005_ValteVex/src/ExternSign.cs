@@ -224,7 +224,9 @@ namespace ValteVex
             var signatures = new List<SignatureDetails>();
             PackagePart origin = GetOrigin(package, false);
             if (origin == null)
+            {
                 return signatures;
+            }
             foreach (PackageRelationship relationship in origin.GetRelationshipsByType(SignatureRelType)
                 .OrderBy(r => int.Parse("0" + Regex.Match(r.TargetUri.OriginalString, @"(\d+)\.xml$").Groups[1].Value)))
             {
@@ -249,7 +251,9 @@ namespace ValteVex
             XmlNode certificate = doc.SelectSingleNode("/ds:Signature/ds:KeyInfo/ds:X509Data/ds:X509Certificate", ns);
             XmlNode signatureValue = doc.SelectSingleNode("/ds:Signature/ds:SignatureValue", ns);
             if (signedInfo == null || certificate == null || signatureValue == null)
+            {
                 return details;
+            }
 
             details.Certificate = new X509CertificateParser().ReadCertificate(Convert.FromBase64String(certificate.InnerText));
             Algorithm signAlgorithm = Algorithms.FirstOrDefault(a => a.SignatureUri == Attribute(signedInfo.SelectSingleNode("ds:SignatureMethod", ns), "Algorithm"));
@@ -305,7 +309,9 @@ namespace ValteVex
                 return DigestHolds(reference, ns, RelationshipsCanonical(relationships, ids));
             }
             if (!package.PartExists(partUri))
+            {
                 return false;
+            }
             PackagePart part = package.GetPart(partUri);
             return uri.Length == 2 && part.ContentType == uri[1] && DigestHolds(reference, ns, ReadPart(part));
         }
@@ -359,7 +365,9 @@ namespace ValteVex
                 var response = new TimeStampResponse(buffer.ToArray());
                 response.Validate(request);
                 if (response.TimeStampToken == null)
+                {
                     throw new TspException("The TSA gave no timestamp: " + response.GetStatusString());
+                }
                 return response.TimeStampToken.GetEncoded();
             }
         }
@@ -372,7 +380,9 @@ namespace ValteVex
         private static void LoadSigner(string certificateBase64, string pwd, out BcCertificate certificate, out AsymmetricKeyParameter key)
         {
             if (string.IsNullOrEmpty(certificateBase64))
+            {
                 throw new ArgumentException("No signing certificate was set");
+            }
             byte[] data = Convert.FromBase64String(Regex.Replace(certificateBase64, "-----[^-]*-----", ""));
             certificate = null;
             try
@@ -388,7 +398,9 @@ namespace ValteVex
                 pkcs12.Load(new MemoryStream(data), (pwd ?? "").ToCharArray());
                 string alias = pkcs12.Aliases.FirstOrDefault(a => pkcs12.IsKeyEntry(a));
                 if (alias == null)
+                {
                     throw new ArgumentException("The PKCS#12 holds no private key");
+                }
                 certificate = pkcs12.GetCertificate(alias).Certificate;
                 key = pkcs12.GetKey(alias).Key;
                 return;
@@ -399,7 +411,9 @@ namespace ValteVex
                 store.Open(OpenFlags.ReadOnly);
                 X509Certificate2 withKey = store.Certificates.Find(X509FindType.FindByThumbprint, thumbprint, false).Cast<X509Certificate2>().FirstOrDefault(c => c.HasPrivateKey);
                 if (withKey == null)
+                {
                     throw new ArgumentException("No private key for " + certificate.SubjectDN + " in the CurrentUser\\My store");
+                }
                 key = DotNetUtilities.GetKeyPair(withKey.PrivateKey).Private;
             }
         }
@@ -412,7 +426,9 @@ namespace ValteVex
             string plain = name.ToUpperInvariant().Replace("-", "").Replace("_", "");
             Algorithm algorithm = Algorithms.FirstOrDefault(a => plain == a.Name || plain.StartsWith(a.Name + "WITH"));
             if (algorithm == null)
+            {
                 throw new ArgumentException("Unknown hash algorithm " + name);
+            }
             return algorithm;
         }
 
@@ -420,9 +436,13 @@ namespace ValteVex
         {
             PackageRelationship relationship = package.GetRelationshipsByType(OriginRelType).FirstOrDefault();
             if (relationship != null)
+            {
                 return package.GetPart(PackUriHelper.ResolvePartUri(new Uri("/", UriKind.Relative), relationship.TargetUri));
+            }
             if (!create)
+            {
                 return null;
+            }
             PackagePart origin = package.CreatePart(new Uri("/_xmlsignatures/origin.sigs", UriKind.Relative), OriginContentType);
             package.CreateRelationship(origin.Uri, TargetMode.Internal, OriginRelType);
             return origin;
@@ -444,7 +464,9 @@ namespace ValteVex
             foreach (PackagePart part in package.GetParts().OrderBy(p => p.Uri.OriginalString, StringComparer.Ordinal))
             {
                 if (PackUriHelper.IsRelationshipPartUri(part.Uri) || part.Uri.OriginalString.StartsWith("/_xmlsignatures/"))
+                {
                     continue;
+                }
                 AddReference(manifest, part.Uri.OriginalString + "?ContentType=" + part.ContentType, null, algorithm, ReadPart(part));
                 AddRelationshipsReference(manifest, PackUriHelper.GetRelationshipPartUri(part.Uri).OriginalString, part.GetRelationships(), algorithm);
             }
@@ -454,7 +476,9 @@ namespace ValteVex
         {
             var ids = new HashSet<string>(relationships.Where(r => r.RelationshipType != OriginRelType).Select(r => r.Id));
             if (ids.Count == 0)
+            {
                 return;
+            }
             XmlElement reference = AddReference(manifest, relsUri + "?ContentType=" + RelsContentType, null, algorithm, RelationshipsCanonical(relationships, ids));
             XmlElement transforms = (XmlElement)reference.InsertBefore(reference.OwnerDocument.CreateElement("Transforms", DsigNs), reference.FirstChild);
             XmlElement transform = Add(transforms, DsigNs, "Transform");
@@ -487,7 +511,9 @@ namespace ValteVex
         {
             XmlElement reference = Add(parent, DsigNs, "Reference");
             if (type != null)
+            {
                 reference.SetAttribute("Type", type);
+            }
             reference.SetAttribute("URI", uri);
             AddDigest(reference, algorithm, data);
             return reference;
@@ -503,7 +529,9 @@ namespace ValteVex
         {
             XmlElement dataObject = Add(signature, DsigNs, "Object");
             if (id != null)
+            {
                 dataObject.SetAttribute("Id", id);
+            }
             return dataObject;
         }
 
@@ -515,7 +543,9 @@ namespace ValteVex
             XmlDocument doc = parent as XmlDocument ?? parent.OwnerDocument;
             XmlElement element = doc.CreateElement(name, ns);
             if (text != null)
+            {
                 element.InnerText = text;
+            }
             parent.AppendChild(element);
             return element;
         }
@@ -549,7 +579,9 @@ namespace ValteVex
         {
             DateTime time;
             if (DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out time))
+            {
                 return time.ToLocalTime();
+            }
             return null;
         }
 
@@ -577,7 +609,9 @@ namespace ValteVex
                 foreach (XmlAttribute declaration in ancestor.Attributes)
                 {
                     if (declaration.NamespaceURI == "http://www.w3.org/2000/xmlns/" && !copy.HasAttribute(declaration.Name))
+                    {
                         copy.SetAttributeNode((XmlAttribute)doc.ImportNode(declaration, true));
+                    }
                 }
             }
             var transform = new XmlDsigC14NTransform();

@@ -30,12 +30,14 @@ namespace ValteVex.Example
             {
                 SetSigner(creator, args[1], args[4], args[5]);
                 string seal = Convert.ToBase64String(File.ReadAllBytes(args[6]));
+                creator.SetSignatureLineSealB64(seal);
                 done = creator.SealDocxWithKeyWord(args[2], args[3], 120, 60, seal, seal);
             }
             else if (command == "seal-excel" && args.Length == 9)
             {
                 SetSigner(creator, args[1], args[6], args[7]);
                 string seal = Convert.ToBase64String(File.ReadAllBytes(args[8]));
+                creator.SetSignatureLineSealB64(seal);
                 done = creator.SealExcelWithRowColumn(args[2], args[3], int.Parse(args[4]), int.Parse(args[5]), 120, 60, seal, seal);
             }
             else

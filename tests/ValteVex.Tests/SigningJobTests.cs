@@ -42,21 +42,23 @@ namespace ValteVex.Tests
         }
 
         [Fact]
-        public void TheDeviceCertificateSelectedIsAcceptedForSigning()
+        public void TheDeviceCertificateOfTheIssuerAskedForIsSelectedAndAcceptedForSigning()
         {
-            BcCertificate certificate;
-            TestDocuments.Pkcs12("Device Holder", out certificate);
+            BcCertificate alpha, beta;
+            TestDocuments.Pkcs12("Alpha CA", out alpha);
+            TestDocuments.Pkcs12("Beta CA", out beta);
             string device = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(device);
-            File.WriteAllBytes(Path.Combine(device, "signer.cer"), certificate.GetEncoded());
+            File.WriteAllBytes(Path.Combine(device, "alpha.cer"), alpha.GetEncoded());
+            File.WriteAllBytes(Path.Combine(device, "beta.cer"), beta.GetEncoded());
             Environment.SetEnvironmentVariable("WELTANO_DEVICE_DIR", device);
             var creator = new SignatureCreator();
 
-            string selected = creator.SelectCert("", 0);
+            string selected = creator.SelectCert("Beta CA", 0);
 
-            Assert.StartsWith("-----BEGIN CERTIFICATE-----", selected);
-            Assert.Equal(Convert.ToBase64String(certificate.GetEncoded()), string.Concat(selected.Split('\n').Where(l => !l.StartsWith("-----")).Select(l => l.Trim())));
+            Assert.Equal(Convert.ToBase64String(beta.GetEncoded()), string.Concat(selected.Split('\n').Where(l => !l.StartsWith("-----")).Select(l => l.Trim())));
             Assert.True(creator.SetSignCert(selected, null, null, null));
+            Assert.False(creator.SetSignCert(Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("no certificate")), null, null, null));
         }
 
         [Fact]
