@@ -571,9 +571,9 @@ namespace FenriZo
 
                     // The create call runs on its own thread while this worker blocks on
                     // mreForUploadDoc. The outcome is then read back from the dal fields, not from
-                    // the ref locals the lambda captured, so the Reset just above must come before
-                    // Start or a signal left over from an earlier call would release WaitOne at
-                    // once.
+                    // the locals the lambda passes as out arguments, so the Reset just above must
+                    // come before Start or a signal left over from an earlier call would release
+                    // WaitOne at once.
                     Thread threadForAsync = new Thread(() => dal.createOnlyIssuesV2(ConfigurationHandler.userName, ConfigurationHandler.password,
                                                                         _selectedProject.ID, _strTitle, _strDescription,
                                                                         _IssueStatus.IssueStatusCode,

@@ -201,9 +201,6 @@ namespace FenriZo
                     // Forces the finished state and shows the real size on disk, e.g. 100 and
                     // 5242880 bytes.
                     UpdateProgressBar(100, fi.Length);
-                    
-                    // Decremented only on success; a failed download leaves the counter raised.
-                    N_ACTIVE_DOWNLOADS--;
 
                     // Invoke blocks this thread until the user answers; Cancel and No both leave
                     // the model closed.
@@ -244,6 +241,10 @@ namespace FenriZo
             catch (Exception ex)
             {
                 Log.WriteLog("FileDownload_UC", "DownloadECMDoc", ex.Message, LogType.ERROR);
+            }
+            finally
+            {
+                N_ACTIVE_DOWNLOADS--;
             }
         }
 

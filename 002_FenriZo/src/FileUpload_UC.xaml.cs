@@ -384,6 +384,7 @@ namespace FenriZo
             catch (Exception ex)
             {
                 Log.WriteLog("FileUpload_UC", "worker_UploadFile", ex.Message, LogType.Error);
+                N_ACTIVE_UPLOADS--;
             }
         }
 

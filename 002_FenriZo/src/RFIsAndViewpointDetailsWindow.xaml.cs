@@ -153,15 +153,21 @@ namespace FenriZo
                         listViewProjects.SelectedIndex = projectIndex;
                         ShowResponsibility(responsibilities);
                         if (statuses != null)
+                        {
                             lvStatusList.SelectedIndex = statuses.FindIndex(i => i.IssueStatusCode == draft.RFIStatus.IssueStatusCode);
+                        }
                         if (responsibilities != null)
+                        {
                             listViewResponsibility.SelectedIndex = responsibilities.FindIndex(i => i.IssueRespContactCode == draft.RFIResp.IssueRespContactCode && i.IssueRespContactName == draft.RFIResp.IssueRespContactName);
+                        }
                         txtBoxSubject.Text = draft.Title ?? "";
                         txtBoxQuestion.Text = draft.Description ?? "";
                         txtBoxAnswer.Text = draft.Answer ?? "";
                         DateTime dueDate;
                         if (DateTime.TryParseExact(draft.DueDate, "dd-MMM-yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dueDate))
+                        {
                             dpDueDate.SelectedDate = dueDate;
+                        }
                     }
                     listViewProjects.SelectionChanged += listViewProjects_SelectionChanged;
                 });
@@ -191,7 +197,9 @@ namespace FenriZo
         {
             listViewResponsibility.ItemsSource = respList;
             if (respList != null)
+            {
                 CollectionViewSource.GetDefaultView(listViewResponsibility.ItemsSource).Filter = ResponsbilityFilter;
+            }
         }
 
         private void worker_FetchResponsibilityForRFI(object sender, DoWorkEventArgs e)
@@ -235,17 +243,25 @@ namespace FenriZo
                 IssueResponsibility selectedResp = listViewResponsibility.SelectedItem as IssueResponsibility;
                 var ErrorMessage = new List<string>();
                 if (selectedProject == null)
+                {
                     ErrorMessage.Add("Project");
+                }
                 if (string.IsNullOrEmpty(txtBoxSubject.Text))
+                {
                     ErrorMessage.Add("Subject");
-                if (string.IsNullOrEmpty(txtBoxQuestion.Text))
-                    ErrorMessage.Add("Question");
+                }
                 if (selectedStatus == null)
+                {
                     ErrorMessage.Add("Status");
+                }
                 if (dpDueDate.SelectedDate == null)
+                {
                     ErrorMessage.Add("Due Date");
+                }
                 if (selectedResp == null)
+                {
                     ErrorMessage.Add("Responsibility");
+                }
 
                 // The same wording as the issue window: "Please provide Subject, Status && Due Date".
                 if (ErrorMessage.Any())
@@ -276,13 +292,17 @@ namespace FenriZo
         private void txtBoxProjectSearch_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             if (listViewProjects.ItemsSource != null)
+            {
                 CollectionViewSource.GetDefaultView(listViewProjects.ItemsSource).Refresh();
+            }
         }
 
         private void txtBoxResponsibility_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             if (listViewResponsibility.ItemsSource != null)
+            {
                 CollectionViewSource.GetDefaultView(listViewResponsibility.ItemsSource).Refresh();
+            }
         }
 
         private bool ProjectFilter(object item)

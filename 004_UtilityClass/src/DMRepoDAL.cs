@@ -68,7 +68,6 @@ namespace UtilityClass
             }
         }
 
-        //Builds the request URL for a web service method with the encrypted parameters
         // The base URL ends with the "/" that separates it from the method name.
         private static string GetBaseURL()
         {
@@ -77,6 +76,7 @@ namespace UtilityClass
             return baseURL;
         }
 
+        //Builds the request URL for a web service method with the encrypted parameters
         public string GetURL(string methodName, Dictionary<string, string> args)
         {
             BASE_URL = GetBaseURL();
@@ -1942,6 +1942,11 @@ namespace UtilityClass
                 {
                     ErrorBox.Show("SylaRo ECM", ex.Message, ex.StackTrace, SystemIcons.Error);
                 }
+                if (_dictResponse.Count == 0)
+                {
+                    _dictResponse.Add("result", "Failed");
+                    _dictResponse.Add("resultMessage", "An error occured while uploading the file to SylaRo");
+                }
                 return _dictResponse;
             }
             finally
@@ -2130,6 +2135,7 @@ namespace UtilityClass
                         revObj.fullName = v.FullName;
                         revObj.revID = v.RevID;
                         revObj.revNo = v.RevNo;
+                        revObj.objectOraseq = doc.objectOraseq;
 
                         revObj.CreatedBy = v.CreatedBy ?? "";
                         if (v.CreatedOn != "")

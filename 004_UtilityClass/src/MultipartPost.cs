@@ -35,10 +35,6 @@ namespace UtilityClass
                 {
                     client.DefaultRequestHeaders.Add(header.Key, header.Value);
                 }
-                if (!string.IsNullOrEmpty(userAgent))
-                {
-                    client.DefaultRequestHeaders.UserAgent.ParseAdd(userAgent);
-                }
                 foreach (var param in postParameters)
                 {
                     FileParameter file = param.Value as FileParameter;

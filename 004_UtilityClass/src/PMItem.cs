@@ -42,11 +42,6 @@ namespace UtilityClass
         private bool m_SuccessFlag;
         #endregion
         #region Public Properties
-        public SylaRoPmItemType ItemType
-        {
-            get { return m_ItemType; }
-        }
-
         public string IssueUniqueIdentifier
         {
             get { return m_IssueUniqueIdentifier; }

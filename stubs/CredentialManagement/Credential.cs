@@ -11,9 +11,7 @@ namespace CredentialManagement
 {
     public enum PersistanceType
     {
-        Session = 1,
-        LocalComputer = 2,
-        Enterprise = 3
+        LocalComputer = 2
     }
 
     public class Credential
@@ -29,11 +27,6 @@ namespace CredentialManagement
         public string Username { get; set; }
         public string Password { get; set; }
         public PersistanceType PersistanceType { get; set; }
-
-        public Credential()
-        {
-            PersistanceType = PersistanceType.Session;
-        }
 
         private static string Encode(string value)
         {

@@ -1,3 +1,5 @@
+// Stand-in for the plug-in web service (MSPluginWebService/resources/MSPluginWS): the calls
+// DMRepoDAL makes, decoded and answered from the in-memory state that Program.cs serves.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,6 +12,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Xml.Linq;
+using UglyToad.PdfPig;
 
 namespace MSPluginWS
 {
@@ -155,6 +158,9 @@ namespace MSPluginWS
             {
                 foreach (string key in http.Headers.AllKeys)
                     request.Args[key] = http.Headers[key];
+                // DMRepoDAL URL-encodes the names of uploaded files.
+                foreach (string key in new[] { "docTitle", "revTitle", "fileName" }.Where(request.Args.ContainsKey).ToList())
+                    request.Args[key] = HttpUtility.UrlDecode(request.Args[key]);
                 byte[] part = FirstFilePart(body, http.ContentType);
                 if (part != null)
                     request.File = Gunzip(part);
@@ -509,7 +515,8 @@ namespace MSPluginWS
             return new XElement("attachment", E("SynchStatuscode", code), E("SynchResponseDesc", message));
         }
 
-        // The attached snapshot of each issue or RFI; an attachment that is no image has no thumbnail.
+        // The attached snapshot of each issue or RFI, or the image on the first page of an attached
+        // PDF; an attachment that holds no image has no thumbnail.
         XElement Thumbnails(Request r, bool ok, string message)
         {
             if (!ok)
@@ -517,16 +524,25 @@ namespace MSPluginWS
             return new XElement("thumbnails", Uuids(r["UUIDs"]).Select(uuid =>
             {
                 Attachment attachment;
-                bool image = attachments.TryGetValue(uuid, out attachment) && IsImage(attachment.Data);
-                return new XElement("thumbnail", E("fileName", image ? attachment.FileName : ""), E("uuid", uuid.ToString()),
-                    E("fileStreamData", image ? Convert.ToBase64String(attachment.Data) : ""), E("errorMessage", image ? "" : "No image attached"),
-                    E("responseDescription", image ? Success : "924"));
+                byte[] image = attachments.TryGetValue(uuid, out attachment) ? Image(attachment.Data) : null;
+                return new XElement("thumbnail", E("fileName", image != null ? attachment.FileName : ""), E("uuid", uuid.ToString()),
+                    E("fileStreamData", image != null ? Convert.ToBase64String(image) : ""), E("errorMessage", image != null ? "" : "No image attached"),
+                    E("responseDescription", image != null ? Success : "924"));
             }));
         }
 
-        static bool IsImage(byte[] data)
+        static byte[] Image(byte[] data)
         {
-            return data.Length > 4 && ((data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G') || (data[0] == 0xFF && data[1] == 0xD8));
+            if (data.Length > 4 && ((data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G') || (data[0] == 0xFF && data[1] == 0xD8)))
+                return data;
+            if (data.Length <= 4 || Encoding.ASCII.GetString(data, 0, 4) != "%PDF")
+                return null;
+            byte[] png;
+            using (var pdf = PdfDocument.Open(data))
+            {
+                var first = pdf.GetPage(1).GetImages().FirstOrDefault();
+                return first != null && first.TryGetPng(out png) ? png : null;
+            }
         }
 
         Document FindDocument(string projectId, string docTypeCode, string id)

@@ -60,7 +60,6 @@ namespace Autodesk.Navisworks.Api
         private readonly List<SavedItem> items;
         internal SavedItemCollection(IEnumerable<SavedItem> items) { this.items = items.ToList(); }
         public int Count { get { return items.Count; } }
-        public SavedItem this[int index] { get { return items[index]; } }
         public IEnumerator<SavedItem> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -109,16 +108,13 @@ namespace Autodesk.Navisworks.Api
 
     public class SavedViewpoint : SavedItem
     {
-        public Viewpoint Viewpoint { get; private set; }
-
         public SavedViewpoint(Viewpoint viewpoint)
         {
-            Viewpoint = viewpoint;
         }
 
         public override SavedItem CreateCopy()
         {
-            return new SavedViewpoint(Viewpoint) { DisplayName = DisplayName, Guid = Guid };
+            return new SavedViewpoint(null) { DisplayName = DisplayName, Guid = Guid };
         }
     }
 }

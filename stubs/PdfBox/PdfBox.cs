@@ -15,12 +15,11 @@ namespace java.io
         public File(string path) { this.path = path; }
     }
 
-    public class InputStream : IDisposable
+    public class InputStream
     {
         internal readonly System.IO.Stream stream;
         protected InputStream(System.IO.Stream stream) { this.stream = stream; }
         public void close() { stream.Dispose(); }
-        public void Dispose() { close(); }
     }
 
     public class FileInputStream : InputStream

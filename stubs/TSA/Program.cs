@@ -60,9 +60,7 @@ namespace TSA
                     var body = new MemoryStream();
                     context.Request.InputStream.CopyTo(body);
                     var request = new TimeStampRequest(body.ToArray());
-                    byte[] reply;
-                    lock (responses)
-                        reply = responses.Generate(request, BigInteger.ValueOf(++serial), DateTime.UtcNow).GetEncoded();
+                    byte[] reply = responses.Generate(request, BigInteger.ValueOf(++serial), DateTime.UtcNow).GetEncoded();
                     context.Response.ContentType = "application/timestamp-reply";
                     context.Response.ContentLength64 = reply.Length;
                     context.Response.OutputStream.Write(reply, 0, reply.Length);

@@ -50,13 +50,6 @@ namespace UtilityClass.Tests
         }
 
         [Fact]
-        public void TheServerCodesNameTheSameItemKinds()
-        {
-            Assert.Equal(PMItem.SylaRoPmItemType.Issue, new PMItem(PMItem.SylaRoPmItemType.DMISSUE).ItemType);
-            Assert.Equal(PMItem.SylaRoPmItemType.RFI, new PMItem(PMItem.SylaRoPmItemType.PMRFI).ItemType);
-        }
-
-        [Fact]
         public void TheVaultGivesBackWhatWasSavedAndNothingForAnUnknownTarget()
         {
             string unused = TestProfile.Home;
