@@ -8,6 +8,7 @@
  * SelectCert, SelectCertEx and SetSignCert call are here. Built as libWELTANO_CRYPTO.so, the name
  * Mono probes for "WELTANO_CRYPTO.dll".
  */
+#define _GNU_SOURCE
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -75,19 +76,12 @@ static int is_cert_file(const char *name)
     return n > 4 && (strcmp(name + n - 4, ".cer") == 0 || strcmp(name + n - 4, ".der") == 0);
 }
 
-/* Whether the text holds one of the names quoted in the issuer group. */
+/* Whether the value holds one of the names quoted in the issuer group. */
 static int holds_name(const unsigned char *value, int len, const char *group)
 {
-    char text[1024], name[1024];
     const char *open = group, *close;
-    if (len >= (int)sizeof text)
-        return 0;
-    memcpy(text, value, len);
-    text[len] = '\0';
     while ((open = strchr(open, '\'')) != NULL && (close = strchr(open + 1, '\'')) != NULL) {
-        memcpy(name, open + 1, close - open - 1);
-        name[close - open - 1] = '\0';
-        if (name[0] != '\0' && strstr(text, name) != NULL)
+        if (close > open + 1 && memmem(value, len, open + 1, close - open - 1) != NULL)
             return 1;
         open = close + 1;
     }
@@ -164,50 +158,42 @@ static cert_t *first_cert(const char *folder, const char *group)
     return cert;
 }
 
-/* The JSON selection type is passed without a terminator: read it up to its closing brace. */
+/* The selection type and the query are passed without a terminator: copy the text from its start
+ * up to the bracket that closes the first one opened (quoted '...' text aside). */
+static void read_bracketed(const unsigned char *from, char open, char close, char *text, int size)
+{
+    int depth = 0, quoted = 0, i;
+    for (i = 0; i < size - 1; i++) {
+        text[i] = (char)from[i];
+        if (from[i] == '\'')
+            quoted = !quoted;
+        else if (!quoted && from[i] == open)
+            depth++;
+        else if (!quoted && from[i] == close && --depth == 0) {
+            i++;
+            break;
+        }
+    }
+    text[i] = '\0';
+}
+
+/* The JSON selection type, read up to its closing brace. */
 static int type_is_store(const unsigned char *type)
 {
     char text[1024];
-    int depth = 0, i;
-    for (i = 0; i < (int)sizeof text - 1; i++) {
-        text[i] = (char)type[i];
-        if (type[i] == '{')
-            depth++;
-        else if (type[i] == '}' && --depth == 0) {
-            i++;
-            break;
-        }
-    }
-    text[i] = '\0';
+    read_bracketed(type, '{', '}', text, sizeof text);
     return strstr(text, "\"Method\":\"store\"") != NULL;
 }
 
-/* The query is passed without a terminator too. With issuer names it opens with their group,
- * "(IssuerCN~'A'||IssuerO~'A'||...)&&...": read that group up to its closing parenthesis. */
-static const char *issuer_group(const unsigned char *expr, char *text, int size)
-{
-    int depth = 0, quoted = 0, i;
-    if (expr == NULL || expr[0] != '(')
-        return NULL;
-    for (i = 0; i < size - 1; i++) {
-        text[i] = (char)expr[i];
-        if (expr[i] == '\'')
-            quoted = !quoted;
-        else if (!quoted && expr[i] == '(')
-            depth++;
-        else if (!quoted && expr[i] == ')' && --depth == 0) {
-            i++;
-            break;
-        }
-    }
-    text[i] = '\0';
-    return text;
-}
-
+/* With issuer names the query opens with their group, "(IssuerCN~'A'||IssuerO~'A'||...)&&...". */
 int WeltanoPKISelectCert(const unsigned char *type, const unsigned char *expr, cert_t **cert)
 {
     char folder[4096], text[4096];
-    const char *group = issuer_group(expr, text, sizeof text);
+    const char *group = NULL;
+    if (expr != NULL && expr[0] == '(') {
+        read_bracketed(expr, '(', ')', text, sizeof text);
+        group = text;
+    }
     if (type_is_store(type)) {
         const char *config = getenv("XDG_CONFIG_HOME");
         if (config != NULL && *config)
