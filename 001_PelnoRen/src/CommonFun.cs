@@ -849,11 +849,13 @@ namespace PelnoRen
             {
                 strReturn = "0";
             }
+            bool bPercent = strReturn.Contains("%") || strReturn.Contains("％");
             strReturn = strReturn.Replace("%", "");
-            strReturn = strReturn.Replace("%", "");
-            // Values of 1 or more are read as percentages, so "13%" becomes 0.13. Values already
-            // given as fractions, such as "0.13", are kept.
-            if (double.Parse(strReturn) >= 1)
+            strReturn = strReturn.Replace("％", "");
+            // Values written with a percent sign, in either width, or of 1 or more are read as
+            // percentages, so "13%" becomes 0.13 and "0.5%" 0.005. Values already given as
+            // fractions, such as "0.13", are kept.
+            if (bPercent || double.Parse(strReturn) >= 1)
             {
                 strReturn = (double.Parse(strReturn) * 0.01).ToString();
             }

@@ -92,6 +92,10 @@ namespace PelnoRen
                 get { return _KCE; }
                 set { _KCE = value; }
             }
+            public MXXX Clone()
+            {
+                return (MXXX)MemberwiseClone();
+            }
 
     }
 }

@@ -296,8 +296,8 @@ namespace PelnoRen
                     {
                         fPKJData.BZ = node.InnerText;
                         // The deduction amount comes from the note. Line items read it when their
-                        // TaxScheme is parsed, so it reaches them only if the Note tag comes
-                        // before GoodsInfos in the file.
+                        // TaxScheme is parsed; GoodsInfos reads the note itself when it comes
+                        // first.
                         strKCE = GetOFDKCE(node.InnerText);
                         CommonFun.WriteLog("备注", true);
                     }
@@ -351,6 +351,7 @@ namespace PelnoRen
                     else if (node.Name == "fp:GoodsInfos")
                     {
                         CommonFun.WriteLog("解析明细", true);
+                        strKCE = GetOFDKCE(node.ParentNode["fp:Note"]?.InnerText);
                         int inum = 0;
                         // The array is sized from the child count, and each child fills the next
                         // slot in order.
@@ -420,7 +421,7 @@ namespace PelnoRen
                                         mxData.LSLBZ = "2";
                                         mxData.YHZCSM = "不征税";
                                     }
-                                    else if (strFieldData.Contains("0%") || strFieldData == "0")
+                                    else if (strFieldData == "0%" || strFieldData == "0")
                                     {
                                         mxData.LSLBZ = "3";
                                         mxData.YHZCSM = "普通零税率";
@@ -655,7 +656,7 @@ namespace PelnoRen
                         xmlmxData.LSLBZ = "2";
                         xmlmxData.YHZCSM = "不征税";
                     }
-                    else if (strFieldData.Contains("0%") || strFieldData == "0")
+                    else if (strFieldData == "0%" || strFieldData == "0")
                     {
                         xmlmxData.LSLBZ = "3";
                         xmlmxData.YHZCSM = "普通零税率";
@@ -729,10 +730,10 @@ namespace PelnoRen
             foreach (XmlNode node in elemNode.ChildNodes)
             {
                 // When a TextObject has several TextCode children, only the last one's DeltaX is
-                // returned. Reading the DeltaX attribute assumes that TextCode carries it.
+                // returned. A TextCode without DeltaX gives an empty string.
                 if (node.Name.Contains("TextCode"))
                 {
-                    strFieldData = node.Attributes["DeltaX"].Value;
+                    strFieldData = node.Attributes["DeltaX"]?.Value ?? string.Empty;
                 }
             }
             return strFieldData;
@@ -949,7 +950,7 @@ namespace PelnoRen
                     // Outside a container, when bAppend is false, the second Item tag after
                     // GoodsInfos is merged into the current entry once, and bAppend then turns
                     // true. Every later Item starts a new entry.
-                    if (bContainsXX && !bAppend && !string.IsNullOrEmpty(itemData.Item))
+                    if (bContainsXX && !bAppend && itemData != null && !string.IsNullOrEmpty(itemData.Item))
                     {
                         itemData.Item += ",";
                         itemData.Item += GetFieldIDData(node, nsManager, node.Name, false);
@@ -1094,11 +1095,10 @@ namespace PelnoRen
             List<int> posList = new List<int>();
             int inum = 0;
             int index = 1;
-            // Without DeltaX there are no positions, so the result is empty. The caller stores
-            // that empty result in BZ, replacing the text it just read.
+            // Without DeltaX there are no positions, so the note comes back as it is.
             if (string.IsNullOrEmpty(strBZ) || string.IsNullOrEmpty(strDeltaX))
             {
-                return string.Empty;
+                return strBZ;
             }
 
             // The DeltaX value is split at each 'g'. In every piece, the first number is added to
@@ -1157,16 +1157,16 @@ namespace PelnoRen
             if (strKCE.Contains("差额征税："))
             {
                 strKCE = CommonFun.GetRightSubString(strKCE, "差额征税：");
-                // This keeps everything after the prefix up to two digits past the first '.'. For
-                // "差额征税：1234.56元", the result is "1234.56". Both the full-width and the ASCII
-                // colon forms are accepted.
-                strKCE = strKCE.Substring(0, strKCE.IndexOf(".") + 3);
+                // This keeps the first number after the prefix, cut to two decimals. For
+                // "差额征税：1234.56元", the result is "1234.56", and "1234元" gives "1234". Both the
+                // full-width and the ASCII colon forms are accepted.
+                strKCE = System.Text.RegularExpressions.Regex.Match(strKCE, @"\d+(\.\d{1,2})?").Value;
                 strKCE = CommonFun.GetJEDataFormat(strKCE);
             }
             else if (strKCE.Contains("差额征税:"))
             {
                 strKCE = CommonFun.GetRightSubString(strKCE, "差额征税:");
-                strKCE = strKCE.Substring(0, strKCE.IndexOf(".") + 3);
+                strKCE = System.Text.RegularExpressions.Regex.Match(strKCE, @"\d+(\.\d{1,2})?").Value;
                 strKCE = CommonFun.GetJEDataFormat(strKCE);
             }
             else

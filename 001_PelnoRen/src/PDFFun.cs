@@ -42,6 +42,7 @@ namespace PelnoRen
             string strStateWidth = string.Empty;
             int pageNum = 0;
             bool bEndPageFlag = false;
+            PDDocument document = null;
             try
             {
                 
@@ -54,7 +55,7 @@ namespace PelnoRen
                     goto GotoEnd;
                 }                
 
-                PDDocument document = PDDocument.load(new File(filePath));
+                document = PDDocument.load(new File(filePath));
                 PDFTextStripperEx stripper = new PDFTextStripperEx();
                 pageNum = document.getNumberOfPages();
                 stripper.setSortByPosition(true);
@@ -253,6 +254,10 @@ namespace PelnoRen
             }
             // Every failure path jumps here with strCode and strMsg already set.
             GotoEnd:           
+            if (document != null)
+            {
+                document.close();
+            }
             return retResult;
         }
 
@@ -395,7 +400,9 @@ namespace PelnoRen
         {            
             string fieldData = string.Empty;
             FPPage mxPage = new FPPage();
-            MXXX tempMXXX = dataMXXX;
+            // The first pass works on a copy of the open row, so the retry can start again from the
+            // row as the previous page left it.
+            MXXX tempMXXX = dataMXXX?.Clone();
             List<PDFData> tempPDFDataList = new List<PDFData>();
             // The label search works on a sorted copy, so the first data pass can still use the
             // original stream order.
@@ -416,9 +423,13 @@ namespace PelnoRen
                 }
                 WriteMXPagePosLog(mxPage);
                 // A freight invoice page without an item-name header carries no item table, so
-                // nothing is added and the pending row stays untouched.
+                // nothing is read and the pending row stays untouched; the last page adds it.
                 if (strTSPZ == "货物运输服务" && string.IsNullOrEmpty(mxPage.HWMC.RightX))
                 {
+                    if (bEndPageFlag && tempMXXX != null)
+                    {
+                        outMXDataList.Add(tempMXXX);
+                    }
                     return true;
                 }
                     
@@ -655,8 +666,11 @@ namespace PelnoRen
                     }
                     GetQDFieldData(pdfDataList[i].XPos, pdfDataList[i].YPos, pdfDataList[i].Width, pdfDataList[i].Height, pdfDataList[i].Data, ref tempQDXX, ref qdPage);
                 }
-                // A page with no row start adds a null entry here.
-                outQDDataList.Add(tempQDXX);
+                // A page with no row start adds nothing.
+                if (tempQDXX != null)
+                {
+                    outQDDataList.Add(tempQDXX);
+                }
             }
             catch (Exception ex)
             {
@@ -3266,6 +3280,12 @@ namespace PelnoRen
                 resultXmlFP.FPKJ = odocFPKJ;
 
                 result = XmlSerializeUtil.Serializer(typeof(XmlFP), resultXmlFP);                
+                // Serializer answers an empty string when it fails.
+                if (string.IsNullOrEmpty(result))
+                {
+                    outMsg = "解析数据失败，xml数据为空";
+                    return false;
+                }
                 outXmlData = result;                                
             }
             catch (Exception ex)
@@ -3433,15 +3453,14 @@ namespace PelnoRen
             else if (strKCE.Contains("差额征税："))
             {
                 strKCE = CommonFun.GetRightSubString(strKCE, "差额征税：");
-                // The cut keeps IndexOf(".") + 3 characters. Text with no dot keeps only its first
-                // two characters.
-                strKCE = strKCE.Substring(0, strKCE.IndexOf(".") + 3);
+                // The cut keeps the first number, to at most two decimals.
+                strKCE = System.Text.RegularExpressions.Regex.Match(strKCE, @"\d+(\.\d{1,2})?").Value;
                 strKCE = CommonFun.GetHJJEFormat(strKCE);
             }
             else if (strKCE.Contains("差额征税:"))
             {
                 strKCE = CommonFun.GetRightSubString(strKCE, "差额征税:");
-                strKCE = strKCE.Substring(0, strKCE.IndexOf(".") + 3);
+                strKCE = System.Text.RegularExpressions.Regex.Match(strKCE, @"\d+(\.\d{1,2})?").Value;
                 strKCE = CommonFun.GetHJJEFormat(strKCE);
             }
             else

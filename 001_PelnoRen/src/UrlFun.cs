@@ -48,12 +48,12 @@ namespace PelnoRen
                 newStream.Write(postData, 0, postData.Length);
                 //关闭请求中的流对象
                 newStream.Close();
-                // The response and reader are closed only on the success path; an exception before
-                // reader.Close leaves them to be cleaned up later.
-                HttpWebResponse httpResp = (HttpWebResponse)httpReq.GetResponse();
-                StreamReader reader = new StreamReader(httpResp.GetResponseStream());
-                strResult = reader.ReadToEnd();
-                reader.Close();
+                // The response and reader are closed on every path, a failed read included.
+                using (HttpWebResponse httpResp = (HttpWebResponse)httpReq.GetResponse())
+                using (StreamReader reader = new StreamReader(httpResp.GetResponseStream()))
+                {
+                    strResult = reader.ReadToEnd();
+                }
                 // All spaces are removed before the fields are looked up, so spaces inside values
                 // such as names or messages are lost as well.
                 strResult = strResult.Replace(" ", "");

@@ -197,7 +197,7 @@ namespace PelnoRen
                                 // is "免税" or "不征税", so the flags below follow the label. With no
                                 // label the rate stays as read and falls into the ordinary
                                 // zero-rate branch.
-                                if (strSLV.Contains("0%") || strSLV == "0")
+                                if (strSLV == "0%" || strSLV == "0")
                                 {
                                     if (!string.IsNullOrEmpty(strLabel))
                                     {
@@ -214,8 +214,8 @@ namespace PelnoRen
                                     fpmxxxs.SYYHZCBZ = "否";
                                 }
                                 // The order matters: "免税" and "不征税" are tested before the
-                                // zero-rate check because after the swap above the text no longer
-                                // contains "0%".
+                                // zero-rate check because after the swap above the text is no longer
+                                // "0%".
                                 if (strSLV.Contains("免税"))
                                 {
                                     fpmxxxs.LSLBZ = "1";
@@ -226,7 +226,7 @@ namespace PelnoRen
                                     fpmxxxs.LSLBZ = "2";
                                     fpmxxxs.YHZCSM = "不征税";
                                 }
-                                else if (strSLV.Contains("0%") || strSLV == "0")
+                                else if (strSLV == "0%" || strSLV == "0")
                                 {
                                     fpmxxxs.LSLBZ = "3";
                                     fpmxxxs.YHZCSM = "普通零税率";
@@ -365,19 +365,16 @@ namespace PelnoRen
             if (strKE.Contains("差额征税："))
             {
                 strKE = CommonFun.GetRightSubString(strKE, "差额征税：");
-                // Keeps the text up to two digits after the first dot, e.g. "1234.5678元..."
-                // becomes "1234.56". With no dot, IndexOf gives -1 and the length is 2, so only
-                // the first two characters survive; with fewer than two characters after the dot,
-                // Substring throws and the caller reports code 2.
-                strKE = strKE.Substring(0, strKE.IndexOf(".") + 3);
+                // Keeps the first number, cut to two decimals, e.g. "1234.5678元..." becomes
+                // "1234.56", "1234元" stays "1234" and "12.5" stays "12.5".
+                strKE = System.Text.RegularExpressions.Regex.Match(strKE, @"\d+(\.\d{1,2})?").Value;
                 strKE = CommonFun.GetJEDataFormat(strKE);//差额
             }
             else if (strKE.Contains("差额征税:"))
             {
                 strKE = CommonFun.GetRightSubString(strKE, "差额征税:");
-                // Same cut as the full-width-colon branch: up to two digits past the first dot, or
-                // the first two characters when no dot exists.
-                strKE = strKE.Substring(0, strKE.IndexOf(".") + 3);
+                // Same cut as the full-width-colon branch.
+                strKE = System.Text.RegularExpressions.Regex.Match(strKE, @"\d+(\.\d{1,2})?").Value;
                 strKE = CommonFun.GetJEDataFormat(strKE);//差额
             }
             else

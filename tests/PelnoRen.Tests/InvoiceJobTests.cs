@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -23,43 +24,59 @@ namespace PelnoRen.Tests
             return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
         }
 
-        // A one-page fully digital (数电) invoice laid out as the printed form is.
-        static string WriteDigitalPdfInvoice()
+        // Writes one page for each list of texts, each text at its x and its distance from the page top.
+        static string WritePdf(double width, double height, params (string, double, double)[][] pages)
         {
-            const double height = 396;
             var builder = new PdfDocumentBuilder();
             var cjk = builder.AddTrueTypeFont(File.ReadAllBytes("/usr/share/fonts/truetype/arphic-gbsn00lp/gbsn00lp.ttf"));
             var latin = builder.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica);
-            var page = builder.AddPage(684, height);
-            Action<string, double, double> text = (s, x, top) =>
+            foreach (var texts in pages)
             {
-                for (int i = 0, j; i < s.Length; i = j)
+                var page = builder.AddPage(width, height);
+                foreach (var (s, left, top) in texts)
                 {
-                    bool ascii = s[i] < 128;
-                    for (j = i; j < s.Length && (s[j] < 128) == ascii; j++) { }
-                    var letters = page.AddText(s.Substring(i, j - i), 9, new PdfPoint(x, height - top), ascii ? latin : cjk);
-                    x = letters[letters.Count - 1].EndBaseLine.X;
+                    double x = left;
+                    for (int i = 0, j; i < s.Length; i = j)
+                    {
+                        bool ascii = s[i] < 128;
+                        for (j = i; j < s.Length && (s[j] < 128) == ascii; j++) { }
+                        var letters = page.AddText(s.Substring(i, j - i), 9, new PdfPoint(x, height - top), ascii ? latin : cjk);
+                        x = letters[letters.Count - 1].EndBaseLine.X;
+                    }
                 }
-            };
-            text("电子发票（普通发票）", 250, 40);
-            text("发票号码：24110000000000000001", 480, 40);
-            text("开票日期：2024年01月02日", 480, 55);
-            text("名称：北京测试科技有限公司", 40, 90);
-            text("统一社会信用代码/纳税人识别号：91110000000000001A", 40, 110);
-            text("名称：上海销售有限公司", 360, 90);
-            text("统一社会信用代码/纳税人识别号：91310000000000002B", 360, 110);
-            foreach (var column in new[] { Tuple.Create("项目名称", 60), Tuple.Create("规格型号", 170), Tuple.Create("单位", 230), Tuple.Create("数量", 280),
-                Tuple.Create("单价", 350), Tuple.Create("金额", 440), Tuple.Create("税率/征收率", 500), Tuple.Create("税额", 600) })
-                text(column.Item1, column.Item2, 140);
-            text("*信息技术服务*技术服务费", 40, 160);
-            text("次", 230, 160); text("1", 285, 160); text("100", 350, 160); text("100.00", 440, 160); text("6%", 510, 160); text("6.00", 600, 160);
-            text("合", 60, 260); text("计", 110, 260); text("￥100.00", 440, 260); text("￥6.00", 600, 260);
-            text("价税合计（大写）壹佰零陆圆整", 40, 280); text("（小写）￥106.00", 450, 280);
-            text("备", 40, 310); text("注", 40, 330);
-            text("开票人：张三", 40, 370);
+            }
             string path = TempFile(".pdf");
             File.WriteAllBytes(path, builder.Build());
             return path;
+        }
+
+        // The header and item columns of a fully digital (数电) invoice page, laid out as the printed form is.
+        static readonly (string, double, double)[] DigitalHeader =
+        {
+            ("电子发票（普通发票）", 250, 40), ("发票号码：24110000000000000001", 480, 40), ("开票日期：2024年01月02日", 480, 55),
+            ("名称：北京测试科技有限公司", 40, 90), ("统一社会信用代码/纳税人识别号：91110000000000001A", 40, 110),
+            ("名称：上海销售有限公司", 360, 90), ("统一社会信用代码/纳税人识别号：91310000000000002B", 360, 110),
+        };
+        static readonly (string, double, double)[] DigitalColumns =
+        {
+            ("项目名称", 60, 140), ("规格型号", 170, 140), ("单位", 230, 140), ("数量", 280, 140), ("单价", 350, 140), ("金额", 440, 140), ("税率/征收率", 500, 140), ("税额", 600, 140),
+        };
+
+        static (string, double, double)[] Concat(params (string, double, double)[][] parts)
+        {
+            return parts.SelectMany(part => part).ToArray();
+        }
+
+        // A one-page fully digital invoice.
+        static string WriteDigitalPdfInvoice()
+        {
+            return WritePdf(684, 396, Concat(DigitalHeader, DigitalColumns, new (string, double, double)[]
+            {
+                ("*信息技术服务*技术服务费", 40, 160), ("次", 230, 160), ("1", 285, 160), ("100", 350, 160), ("100.00", 440, 160), ("6%", 510, 160), ("6.00", 600, 160),
+                ("合", 60, 260), ("计", 110, 260), ("￥100.00", 440, 260), ("￥6.00", 600, 260),
+                ("价税合计（大写）壹佰零陆圆整", 40, 280), ("（小写）￥106.00", 450, 280),
+                ("备", 40, 310), ("注", 40, 330), ("差额征税：1000元", 60, 320), ("开票人：张三", 40, 370),
+            }));
         }
 
         [Fact]
@@ -80,6 +97,61 @@ namespace PelnoRen.Tests
             Assert.Contains("<JE>100.00</JE>", fpxml);
             Assert.Contains("<SE>6.00</SE>", fpxml);
             Assert.Contains("<JSHJ>106.00</JSHJ>", fpxml);
+            Assert.Contains("<KCE>1000.00</KCE>", fpxml);
+        }
+
+        [Fact]
+        public void ReadsAMultiPageFreightInvoiceWhoseRowContinuesOnTheNextPage()
+        {
+            // The item name runs on past page 1 and the last page has no item table.
+            string path = WritePdf(684, 396,
+                Concat(DigitalHeader, DigitalColumns, new (string, double, double)[]
+                {
+                    ("*运输服务*国内道路货物运", 40, 160), ("次", 230, 160), ("1", 285, 160), ("100", 350, 160), ("100.00", 440, 160), ("9%", 510, 160), ("9.00", 600, 160),
+                    ("合", 60, 260), ("计", 110, 260), ("￥100.00", 440, 260), ("￥9.00", 600, 260), ("货物运输服务", 40, 300),
+                }),
+                Concat(DigitalHeader, DigitalColumns, new (string, double, double)[] { ("输服务", 40, 160) }),
+                Concat(DigitalHeader, new (string, double, double)[] { ("价税合计（大写）壹佰零玖圆整", 40, 280), ("（小写）￥109.00", 450, 280), ("开票人：张三", 40, 370) }));
+
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(path));
+
+            Assert.Equal("0", json["errcode"]);
+            string fpxml = (string)json["fpxml"];
+            Assert.Contains("<SPMC>*运输服务*国内道路货物运输服务</SPMC>", fpxml);
+            Assert.Contains("<JE>100.00</JE>", fpxml);
+        }
+
+        [Fact]
+        public void ReadsAClassicInvoiceWithListPages()
+        {
+            string path = WritePdf(595, 842,
+                new (string, double, double)[]
+                {
+                    ("增值税电子普通发票", 250, 30), ("发票代码:", 417, 28), ("011001900111", 462, 28), ("发票号码:", 417, 44), ("12345678", 462, 44),
+                    ("项目名称", 68, 160), ("规格型号", 179, 160), ("单位", 241, 160), ("数量", 285, 160), ("单价", 341, 160), ("金额", 411, 160), ("税率", 473, 160), ("税额", 528, 160),
+                    ("(详见销货清单)", 20, 175), ("300.00", 411, 175), ("13%", 473, 175), ("39.00", 528, 175),
+                    ("合计", 66, 270), ("￥300.00", 411, 270), ("￥39.00", 528, 270), ("(小写)", 444, 286), ("￥339.00", 480, 286),
+                },
+                new (string, double, double)[]
+                {
+                    ("销售货物或者提供应税劳务清单", 200, 100),
+                    ("序号", 17, 184), ("货物(劳务)名称", 68, 184), ("规格型号", 180, 184), ("单位", 242, 184), ("数量", 285, 184), ("单价", 339, 184), ("金额", 410, 184), ("税率", 473, 184), ("税额", 519, 184),
+                    ("1", 20, 200), ("*办公用品*纸", 40, 200), ("包", 245, 200), ("2", 290, 200), ("100", 340, 200), ("200.00", 420, 200), ("13%", 475, 200), ("26.00", 525, 200),
+                    ("2", 20, 215), ("*办公用品*笔", 40, 215), ("支", 245, 215), ("1", 290, 215), ("100", 340, 215), ("100.00", 420, 215), ("13%", 475, 215), ("13.00", 525, 215),
+                    ("小计", 17, 716),
+                },
+                // A last list page that holds only the total.
+                new (string, double, double)[] { ("销售货物或者提供应税劳务清单", 200, 100), ("总计", 17, 716), ("￥300.00", 420, 716) });
+
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(path));
+
+            Assert.Equal("0", json["errcode"]);
+            Assert.Equal("011001900111", json["fpdm"]);
+            string fpxml = (string)json["fpxml"];
+            Assert.Contains("<SPMC>(详见销货清单)</SPMC>", fpxml);
+            Assert.Contains("<SPMC>*办公用品*纸</SPMC>", fpxml);
+            Assert.Contains("<SPMC>*办公用品*笔</SPMC>", fpxml);
+            Assert.Contains("<SE>13.00</SE>", fpxml);
         }
 
         static string WriteOfd(params Tuple<string, string>[] entries)
@@ -124,24 +196,54 @@ namespace PelnoRen.Tests
         }
 
         [Fact]
-        public void ReadsAnOfdInvoiceOfTheDigitalLayout()
+        public void OldLayoutOfdReadsFullWidthAndSubOnePercentRatesAndAWholeDeduction()
         {
-            const string ns = "xmlns:ofd=\"http://www.ofdspec.org/2016\"";
-            string[] texts = { "", "24320000000000000009", "2024年03月04日", "数电买方", "91110000000000005E", "数电卖方", "91310000000000006F",
-                "*餐饮服务*餐费", "1", "50", "50.00", "6%", "3.00", "53.00", "50.00", "3.00" };
-            var content = new StringBuilder("<ofd:Page " + ns + "><ofd:Content><ofd:Layer>");
+            Func<string, string, string> goods = (item, rate) => "<fp:GoodsInfo><fp:Item>" + item + "</fp:Item><fp:Amount>100.00</fp:Amount>" +
+                "<fp:TaxScheme>" + rate + "</fp:TaxScheme><fp:TaxAmount>1.00</fp:TaxAmount></fp:GoodsInfo>";
+            string ofd = WriteOfd(
+                Tuple.Create("Doc_0/Pages/Page_0/Content.xml", "<Page/>"),
+                Tuple.Create("Doc_0/Attachs/original_invoice.xml",
+                    "<eInvoice xmlns:fp=\"urn:fp\"><fp:InvoiceNo>12345678</fp:InvoiceNo><fp:Note>差额征税：1000元</fp:Note><fp:GoodsInfos>" +
+                    goods("*办公用品*纸", "13％") + goods("*运输服务*运费", "0.5%") + "</fp:GoodsInfos></eInvoice>"));
+
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(ofd));
+
+            Assert.Equal("0", json["errcode"]);
+            string fpxml = (string)json["fpxml"];
+            Assert.Contains("<SLV>0.13</SLV>", fpxml);
+            Assert.Contains("<SLV>0.005</SLV>", fpxml);
+            Assert.Contains("<KCE>1000.00</KCE>", fpxml);
+        }
+
+        const string OfdNs = "xmlns:ofd=\"http://www.ofdspec.org/2016\"";
+
+        static string OfdTag(string name, int i)
+        {
+            return "<ofd:" + name + "><ofd:ObjectRef>" + (i + 10) + "</ofd:ObjectRef></ofd:" + name + ">";
+        }
+
+        // A 数电 OFD whose page holds texts[i] in the text object that OfdTag(name, i) refers to.
+        static string WriteDigitalOfd(string[] texts, string tags)
+        {
+            var content = new StringBuilder("<ofd:Page " + OfdNs + "><ofd:Content><ofd:Layer>");
             for (int i = 1; i < texts.Length; i++)
                 content.Append("<ofd:TextObject ID=\"" + (i + 10) + "\"><ofd:TextCode X=\"0\" Y=\"0\">" + texts[i] + "</ofd:TextCode></ofd:TextObject>");
             content.Append("</ofd:Layer></ofd:Content></ofd:Page>");
-            Func<string, int, string> tag = (name, i) => "<ofd:" + name + "><ofd:ObjectRef>" + (i + 10) + "</ofd:ObjectRef></ofd:" + name + ">";
-            string tags = "<ofd:root " + ns + ">" + tag("InvoiceNo", 1) + tag("IssueDate", 2) +
-                "<ofd:Buyer>" + tag("BuyerName", 3) + tag("BuyerTaxID", 4) + "</ofd:Buyer><ofd:Seller>" + tag("SellerName", 5) + tag("SellerTaxID", 6) + "</ofd:Seller>" +
-                "<ofd:GoodsInfos>" + tag("Item", 7) + tag("Quantity", 8) + tag("Price", 9) + tag("Amount", 10) + tag("TaxScheme", 11) + tag("TaxAmount", 12) + "</ofd:GoodsInfos>" +
-                tag("TaxInclusiveTotalAmount", 13) + tag("TaxExclusiveTotalAmount", 14) + tag("TaxTotalAmount", 15) + "</ofd:root>";
-            string ofd = WriteOfd(
+            return WriteOfd(
                 Tuple.Create("Doc_0/Pages/Page_0/Content.xml", content.ToString()),
-                Tuple.Create("Doc_0/Tags/CustomTag.xml", tags),
-                Tuple.Create("Doc_0/Tpls/Tpl_0/Content.xml", "<ofd:Page " + ns + "><ofd:Content>电子发票（普通发票）</ofd:Content></ofd:Page>"));
+                Tuple.Create("Doc_0/Tags/CustomTag.xml", "<ofd:root " + OfdNs + ">" + tags + "</ofd:root>"),
+                Tuple.Create("Doc_0/Tpls/Tpl_0/Content.xml", "<ofd:Page " + OfdNs + "><ofd:Content>电子发票（普通发票）</ofd:Content></ofd:Page>"));
+        }
+
+        [Fact]
+        public void ReadsAnOfdInvoiceOfTheDigitalLayout()
+        {
+            string[] texts = { "", "24320000000000000009", "2024年03月04日", "数电买方", "91110000000000005E", "数电卖方", "91310000000000006F",
+                "*餐饮服务*餐费", "1", "50", "50.00", "6%", "3.00", "53.00", "50.00", "3.00" };
+            string ofd = WriteDigitalOfd(texts, OfdTag("InvoiceNo", 1) + OfdTag("IssueDate", 2) +
+                "<ofd:Buyer>" + OfdTag("BuyerName", 3) + OfdTag("BuyerTaxID", 4) + "</ofd:Buyer><ofd:Seller>" + OfdTag("SellerName", 5) + OfdTag("SellerTaxID", 6) + "</ofd:Seller>" +
+                "<ofd:GoodsInfos>" + OfdTag("Item", 7) + OfdTag("Quantity", 8) + OfdTag("Price", 9) + OfdTag("Amount", 10) + OfdTag("TaxScheme", 11) + OfdTag("TaxAmount", 12) + "</ofd:GoodsInfos>" +
+                OfdTag("TaxInclusiveTotalAmount", 13) + OfdTag("TaxExclusiveTotalAmount", 14) + OfdTag("TaxTotalAmount", 15));
 
             var json = ProgramTests.Json(new Program().GetFPDataInfo(ofd));
 
@@ -157,6 +259,22 @@ namespace PelnoRen.Tests
         }
 
         [Fact]
+        public void DigitalOfdJoinsAnItemNameOfTwoTagsAndKeepsANoteWithoutDeltaX()
+        {
+            // The item tags follow an empty GoodsInfos, and the name is split over two Item tags.
+            string[] texts = { "", "24320000000000000010", "*餐饮服务*餐", "费", "1", "50", "50.00", "6%", "3.00", "差额征税：1000元" };
+            string ofd = WriteDigitalOfd(texts, OfdTag("InvoiceNo", 1) + "<ofd:GoodsInfos/>" + OfdTag("Item", 2) + OfdTag("Item", 3) +
+                OfdTag("Quantity", 4) + OfdTag("Price", 5) + OfdTag("Amount", 6) + OfdTag("TaxScheme", 7) + OfdTag("TaxAmount", 8) + OfdTag("Note", 9));
+
+            var json = ProgramTests.Json(new Program().GetFPDataInfo(ofd));
+
+            Assert.Equal("0", json["errcode"]);
+            string fpxml = (string)json["fpxml"];
+            Assert.Contains("<SPMC>*餐饮服务*餐费</SPMC>", fpxml);
+            Assert.Contains("<BZ>差额征税：1000元</BZ>", fpxml);
+        }
+
+        [Fact]
         public void ReadsAnXmlEInvoice()
         {
             string path = TempFile(".xml");
@@ -166,7 +284,7 @@ namespace PelnoRen.Tests
                 "<BuyerInformation><BuyerIdNum>91110000000000007G</BuyerIdNum><BuyerName>XML买方</BuyerName></BuyerInformation>" +
                 "<BasicInformation><TotalAmWithoutTax>300.00</TotalAmWithoutTax><TotalTaxAm>39.00</TotalTaxAm><TotalTax-includedAmount>339.00</TotalTax-includedAmount></BasicInformation>" +
                 "<IssuItemInformation><ItemName>*电子设备*键盘</ItemName><Quantity>3</Quantity><UnPrice>100</UnPrice><Amount>300.00</Amount><TaxRate>0.13</TaxRate><ComTaxAm>39.00</ComTaxAm></IssuItemInformation>" +
-                "</EInvoiceData><TaxSupervisionInfo><InvoiceNumber>24440000000000000077</InvoiceNumber><IssueTime>2024-07-08</IssueTime></TaxSupervisionInfo></EInvoice>",
+                "<AdditionalInformation><Remark>差额征税：1000元</Remark></AdditionalInformation></EInvoiceData><TaxSupervisionInfo><InvoiceNumber>24440000000000000077</InvoiceNumber><IssueTime>2024-07-08</IssueTime></TaxSupervisionInfo></EInvoice>",
                 new UTF8Encoding(false));
 
             var json = ProgramTests.Json(new Program().GetFPDataInfo(path));
@@ -177,6 +295,7 @@ namespace PelnoRen.Tests
             Assert.Equal("91310000000000008H", json["xfsh"]);
             Assert.Contains("<FPLX>数电专用发票</FPLX>", (string)json["fpxml"]);
             Assert.Contains("<SPMC>*电子设备*键盘</SPMC>", (string)json["fpxml"]);
+            Assert.Contains("<KCE>1000.00</KCE>", (string)json["fpxml"]);
         }
 
         // Serves one reply to one POST on a loopback port and hands back what was posted.
