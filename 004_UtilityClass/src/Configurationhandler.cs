@@ -216,7 +216,7 @@ namespace UtilityClass {
                 catch (ConfigurationErrorsException e)
                 {
                     Log.WriteLog("ConfigurationHandler", "UpdateConfigFile(ConfigurationErrorsException)", e.Message + "-----------StackTrace: " + e.StackTrace, LogType.EXCEPTION);
-                    string pathDotNetConfigPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)), "Local\\SylaRo\\ConfigFiles\\SylaRo ECM Outlook\\CustomPane_outlookAddIn.dll.config");
+                    string pathDotNetConfigPath = config.FilePath;
                     XElement xmlfile = XElement.Load(pathDotNetConfigPath);
 
                     if (xmlfile != null)
@@ -351,7 +351,7 @@ namespace UtilityClass {
         {
             try
             {                
-                byte[] dataToEncrypt = new ASCIIEncoding().GetBytes(value);
+                byte[] dataToEncrypt = new UTF8Encoding().GetBytes(value);
                 byte[] entropy = { 0, 0, 0, 0, 0 };
 
                 //Encrypt the data.
@@ -441,7 +441,7 @@ namespace UtilityClass {
                 byte[] decryptedData = ProtectedData.Unprotect(fromBase64String, entropy, DataProtectionScope.CurrentUser);
 
                 //DataProtection
-                ASCIIEncoding encoding = new ASCIIEncoding();
+                UTF8Encoding encoding = new UTF8Encoding();
 
                 return encoding.GetString(decryptedData);
             }

@@ -134,7 +134,7 @@ namespace UtilityClass
                 args.Add("password", password);
                 string methodName = "getWebServiceFlags";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "GetWebServiceFlags", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "GetWebServiceFlags", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc = FetchXmlFromServer(URL);
                 try { ConfigurationHandler.serverDisplayName = UtilityFunctions.ExtractDisplayNameFromWebServiceURL(URL); }
                 catch { }
@@ -186,7 +186,7 @@ namespace UtilityClass
             }
             catch (Exception exc)
             {
-                Log.WriteLog("DMRepoDAL", "FetchXmlFromServer", "URL: " + serviceURL + exc.Message + " --Stack Trace-- " + exc.StackTrace, LogType.EXCEPTION);
+                Log.WriteLog("DMRepoDAL", "FetchXmlFromServer", "URL: " + serviceURL.Split('?')[0] + exc.Message + " --Stack Trace-- " + exc.StackTrace, LogType.EXCEPTION);
                 throw exc;
             }
         }
@@ -205,7 +205,7 @@ namespace UtilityClass
                 args.Add("password", password);
                 string methodName = "getProjects";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "getProjects", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "getProjects", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc = FetchXmlFromServer(URL);
                 if (doc != null)
                 {
@@ -403,7 +403,7 @@ namespace UtilityClass
                 string passwordBase64 = Convert.ToBase64String(Encoding.ASCII.GetBytes(passwordtemp));
 
                 Log.WriteLog("DMRepoDAL", "creatOnlyRfi", "creatOnlyRfi called for project Id = " + id + "title = " + subject, LogType.MESSAGE);
-                var dueDateString = dueDate.ToString("dd-MMM-yy");
+                var dueDateString = dueDate.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture);
                 StringBuilder sbParams = new StringBuilder();
                 sbParams.Append("username=" + HttpUtility.UrlEncode(userNameBase64));
                 sbParams.Append("&password=" + HttpUtility.UrlEncode(passwordBase64));
@@ -612,7 +612,7 @@ namespace UtilityClass
                 args.Add("pObjectId", objectOraseq);
                 string methodName = "createURL";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "GetPMItemJSPURL", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "GetPMItemJSPURL", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc = FetchXmlFromServer(URL);
                 if (doc != null)
                 {
@@ -707,7 +707,7 @@ namespace UtilityClass
                 args.Add("projectId", projectId);
                 string methodName = "getObjectConfigDocType";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "GetProjectDefaultFolder", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "GetProjectDefaultFolder", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc = FetchXmlFromServer(URL);
 
                 if (doc != null)
@@ -816,7 +816,7 @@ namespace UtilityClass
                 args.Add("password", password);
                 string methodName = "getMandatoryFieldsforIssue";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "GetMandatoryFieldsforIssue", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "GetMandatoryFieldsforIssue", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc = XElement.Load(URL);
 
                 if (doc != null)
@@ -921,7 +921,7 @@ namespace UtilityClass
                 args.Add("pObjectType", objectType);
                 string methodName = "getResponsibilityLovIssue";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "GetResponsibilityforIssue", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "GetResponsibilityforIssue", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc = XElement.Load(URL);
 
                 if (doc != null)
@@ -1160,7 +1160,7 @@ namespace UtilityClass
                 args.Add("password", password);
                 string methodName = "rfiMandatoryFields";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "GetMandatoryFieldsForRFI", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "GetMandatoryFieldsForRFI", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc = XElement.Load(URL);
 
                 if (doc != null)
@@ -1416,8 +1416,8 @@ namespace UtilityClass
                                 rfiitem.RFIResp.IssueRespAbbrevPartnCode = v.RFIPartnerCode;
                                 rfiitem.Question = v.RFIQuestion;
                                 rfiitem.Answer = v.RFIAnswer;
-                                DateTime dt = DateTime.ParseExact(v.RFIDueDate, "yyyy-MM-dd HH:mm:ss.f", System.Globalization.CultureInfo.InvariantCulture);
-                                string udate = dt.ToString("dd/MMM/yyyy");
+                                DateTime dt;
+                                string udate = DateTime.TryParseExact(v.RFIDueDate, "yyyy-MM-dd HH:mm:ss.f", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt) ? dt.ToString("dd/MMM/yyyy") : "";
                                 if (!String.IsNullOrEmpty(udate))
                                 {
                                     rfiitem.dueDate = udate;//convert the date format here
@@ -1470,7 +1470,8 @@ namespace UtilityClass
                         {
                             using (var streamContent = new StreamContent(fs))
                             {
-                                StringContent fileDetailsContent = new StringContent("{   \"PmdId\":\"" + _pmdID + "\"  ,\"PmdTitle\":\"" + System.IO.Path.GetFileNameWithoutExtension(_filePath) + "\",\"PmdDesc1\": \"STRUCTURAL\",\"PmdDesc2\": \"DESCRIPTION 2 FIELD\",\"PmdProjUuid\": \"9D73CB3DCDCDBF19E0536900A8C05238\",\"PmdTypeCode\": \"BIM\",\"PmdrComment\": \"RevisionNumber 0 \",\"PmdrRcvdDate\": \"2022-07-03\",\"PmdrRevDate\": \"2022-07-03\"}");
+                                string today = DateTime.Now.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                                StringContent fileDetailsContent = new StringContent("{   \"PmdId\":" + new JavaScriptSerializer().Serialize(_pmdID) + "  ,\"PmdTitle\":" + new JavaScriptSerializer().Serialize(System.IO.Path.GetFileNameWithoutExtension(_filePath)) + ",\"PmdDesc1\": \"STRUCTURAL\",\"PmdDesc2\": \"DESCRIPTION 2 FIELD\",\"PmdProjUuid\": " + new JavaScriptSerializer().Serialize(_projUUID) + ",\"PmdTypeCode\": \"BIM\",\"PmdrComment\": \"RevisionNumber 0 \",\"PmdrRcvdDate\": \"" + today + "\",\"PmdrRevDate\": \"" + today + "\"}");
                                 content.Add(fileDetailsContent, "fileDetails");
                                 content.Add(streamContent, "document-content-file", System.IO.Path.GetFileName(_filePath));
                                 var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false);
@@ -1611,7 +1612,7 @@ namespace UtilityClass
                 args.Add("docTypeCode", _docType);
                 args.Add("docInfoXML", Convert.ToString(docDataXml));
                 var URL = GetURL("getDocIdStatusV2", args);
-                Log.WriteLog("DMRepoDAL", "getDocIdStatus", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "getDocIdStatus", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 doc = XElement.Load(URL);
                 if (doc != null)
                 {
@@ -1726,14 +1727,13 @@ namespace UtilityClass
 
                 var client = GetHttpClient();
 
-                client.DefaultRequestHeaders.Clear();
-                foreach (var header in headers)
-                {
-                    client.DefaultRequestHeaders.Add(header.Key, header.Value);
-                }
-
                 using (var content = new MultipartFormDataContent("Upload----" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture)))
                 {
+                    // The headers go with this request, not with the client that every upload shares.
+                    foreach (var header in headers)
+                    {
+                        content.Headers.Add(header.Key, header.Value);
+                    }
                     using (var fs = new FileStream(compressedFilePath, FileMode.Open))
                     {
                         using (var streamContent = new StreamContent(fs))
@@ -1863,13 +1863,13 @@ namespace UtilityClass
                 headersRevUpload.Add("file-last-modified", lastmodified.ToString());
                 headersRevUpload.Add("isAutoRename", ConfigurationHandler.GetValueFromConfigFile("RevisionRename") == "Yes" ? "Y" : "N");
                 var client = GetHttpClient();
-                client.DefaultRequestHeaders.Clear();
-                foreach (var header in headersRevUpload)
-                {
-                    client.DefaultRequestHeaders.Add(header.Key, header.Value);
-                }
                 using (var content = new MultipartFormDataContent("Upload----" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture)))
                 {
+                    // The headers go with this request, not with the client that every upload shares.
+                    foreach (var header in headersRevUpload)
+                    {
+                        content.Headers.Add(header.Key, header.Value);
+                    }
                     using (var fs = new FileStream(compressedFilePath, FileMode.Open))
                     {
                         using (var streamContent = new StreamContent(fs))
@@ -2085,7 +2085,7 @@ namespace UtilityClass
                 args.Add("ecmdocOraseq", doc.id.ToString());
                 string methodName = "getEcmRevisions";
                 string URL = GetURL(methodName, args);
-                Log.WriteLog("DMRepoDAL", "GetECMRevisionList", "Request_URL(GET) : " + URL, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "GetECMRevisionList", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
                 XElement doc2 = XElement.Load(URL);
                 if (doc2 != null)
                 {
@@ -2207,7 +2207,7 @@ namespace UtilityClass
                     return result;
                 }
 
-                Log.WriteLog("DMRepoDAL", "downloadFile", "Service URL(getFile): " + serviceUrl, LogType.MESSAGE);
+                Log.WriteLog("DMRepoDAL", "downloadFile", "Service URL(getFile): " + serviceUrl.Split('?')[0], LogType.MESSAGE);
                 HttpGetRequest request = new HttpGetRequest(serviceUrl);
                 request.onProgressChanged += (object Sender, int e, long fileSize) => Download_onProgressChanged(Sender, e, updateProgress, fileSize);
                 string errMsg = "";
@@ -2221,27 +2221,37 @@ namespace UtilityClass
                 {
                     Thread t1 = new Thread(new ThreadStart(() =>
                     {
-                        FileInfo fileToDecompress = new FileInfo(fileTempPath);
-                        using (FileStream fileInputStream = fileToDecompress.OpenRead())
+                        try
                         {
-                            using (FileStream fileOutputStream = File.Create(downloadPath))
+                            FileInfo fileToDecompress = new FileInfo(fileTempPath);
+                            using (FileStream fileInputStream = fileToDecompress.OpenRead())
                             {
-                                using (GZipStream decompressionStream = new GZipStream(fileInputStream, CompressionMode.Decompress))
+                                using (FileStream fileOutputStream = File.Create(downloadPath))
                                 {
-                                    byte[] buffer = new byte[67108864];
-                                    int nRead = 0;
-                                    while ((nRead = decompressionStream.Read(buffer, 0, buffer.Length)) > 0)
+                                    using (GZipStream decompressionStream = new GZipStream(fileInputStream, CompressionMode.Decompress))
                                     {
-                                        fileOutputStream.Write(buffer, 0, nRead);
+                                        byte[] buffer = new byte[67108864];
+                                        int nRead = 0;
+                                        while ((nRead = decompressionStream.Read(buffer, 0, buffer.Length)) > 0)
+                                        {
+                                            fileOutputStream.Write(buffer, 0, nRead);
+                                        }
                                     }
                                 }
                             }
+                            if (File.Exists(fileTempPath))
+                            {
+                                File.Delete(fileTempPath);
+                            }
                         }
-                        if (File.Exists(fileTempPath))
+                        catch (Exception ex)
                         {
-                            File.Delete(fileTempPath);
+                            Log.WriteLog("DMRepoDAL", "downloadFile", ex.Message + "------Stack Trace : " + ex.StackTrace, LogType.EXCEPTION);
                         }
-                        mreForECMDocDownload.Set();
+                        finally
+                        {
+                            mreForECMDocDownload.Set();
+                        }
                     }));
                     t1.IsBackground = true;
                     t1.Start();

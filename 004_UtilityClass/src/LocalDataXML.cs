@@ -21,12 +21,15 @@ namespace UtilityClass
 
         /// <summary>
         /// Waits until the event is signalled, then resets it, so later callers block until
-        /// ReleaseLock is called.
+        /// ReleaseLock is called. One caller at a time waits, so two can't both pass.
         /// </summary>
         public static void TakeLock()
         {
-            localXmlLock.WaitOne();
-            localXmlLock.Reset();
+            lock (localXmlLock)
+            {
+                localXmlLock.WaitOne();
+                localXmlLock.Reset();
+            }
         }
 
         /// <summary>

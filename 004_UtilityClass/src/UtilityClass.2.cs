@@ -162,15 +162,12 @@ namespace UtilityClass
                             // and the catch path is taken.
                             lastIndex = _strURL.IndexOf("/");
                             displayName = _strURL.Substring(index, lastIndex);
-                            // path keeps its leading '/', so this StartsWith test is false
-                            // whenever the host is followed by a slash.
-                            path = _strURL.Substring(lastIndex);
+                            // path starts after the host's '/'.
+                            path = _strURL.Substring(lastIndex + 1);
                             string webServiceName = "MSPluginWebService";
-                            if (!path.ToLower().StartsWith(webServiceName.ToLower()))
+                            // Without the web service name in the path the host is kept.
+                            if (!path.ToLower().StartsWith(webServiceName.ToLower()) && _strURL.Contains(webServiceName))
                             {
-                                // If the web service name is absent, IndexOf gives -1 and the
-                                // length becomes -2. Substring then throws, and the catch returns
-                                // what remains of the URL after its scheme.
                                 lastIndex = _strURL.IndexOf(webServiceName) - 1;
                                 displayName = _strURL.Substring(index, lastIndex);
                             }

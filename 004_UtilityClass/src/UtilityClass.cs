@@ -199,6 +199,10 @@ namespace UtilityClass
                 {
                     return frm.ShowDialog();
                 }
+                finally
+                {
+                    frm.Dispose();
+                }
                 
             }
             catch (Exception ex)
@@ -218,7 +222,10 @@ namespace UtilityClass
                 // The rectangle is inset by 1 pixel and drawn with a 2-pixel pen, so the whole
                 // border falls inside the form's edges.
                 Rectangle rec = new Rectangle(new Point(1, 1), new Size(f.Width - 2, f.Height - 2));
-                e.Graphics.DrawRectangle(new Pen(Color.FromArgb(86, 157, 215), 2), rec);
+                using (Pen pen = new Pen(Color.FromArgb(86, 157, 215), 2))
+                {
+                    e.Graphics.DrawRectangle(pen, rec);
+                }
             }
             catch (Exception ex)
             {
@@ -286,6 +293,7 @@ namespace UtilityClass
             try
             {
                 midPanel.Controls.Remove(txt);
+                txt.Dispose();
                 var lbl = (LinkLabel)sender;
                 lbl.Text = "View Details";
                 lbl.Click -= btn1_ReClick;
@@ -476,6 +484,10 @@ namespace UtilityClass
                 catch
                 {
                     return frm.ShowDialog();
+                }
+                finally
+                {
+                    frm.Dispose();
                 }
             }
             catch (Exception ex)

@@ -60,6 +60,10 @@ namespace UtilityClass.Tests
             Assert.Equal("acme||alice", credential.Username);
             Assert.Equal("s3cret", credential.Password);
             Assert.Null(ConfigurationHandler.GetCredentialsFromWindowsVault("no-such-target"));
+
+            ConfigurationHandler.SaveCredentialsinWindowsVault("vault-test", "acme||zoë", "pässwört");
+            Assert.Equal("acme||zoë", ConfigurationHandler.GetCredentialsFromWindowsVault("vault-test").Username);
+            Assert.Equal("pässwört", ConfigurationHandler.GetCredentialsFromWindowsVault("vault-test").Password);
         }
 
         [Fact]

@@ -57,6 +57,8 @@ namespace UtilityClass.Tests
         {
             dal.GetWebServiceFlags(User, Password, out result, out errType, out errmsg);
             Assert.Equal("success", result);
+            // The request's query holds the encrypted credentials; the log keeps its address only.
+            Assert.DoesNotContain("param=", File.ReadAllText(Log.GetLogFilePath(LogType.MESSAGE)));
 
             dal.GetWebServiceFlags(User, "wrong", out result, out errType, out errmsg);
             Assert.NotEqual("success", result);
@@ -136,7 +138,17 @@ namespace UtilityClass.Tests
         {
             dal.mreForUploadDoc.Reset();
             var due = new DateTime(2025, 3, 14);
-            dal.creatOnlyRfiV2(User, Password, 102, "Bolt grade", "Which grade?", "DRAFT", due, "", "C200", "GC", "P10", out result, out errType, out errmsg);
+            // The due date goes to the server in English whatever the user's language.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                dal.creatOnlyRfiV2(User, Password, 102, "Bolt grade", "Which grade?", "DRAFT", due, "", "C200", "GC", "P10", out result, out errType, out errmsg);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             Assert.True(dal.mreForUploadDoc.WaitOne(20000));
             Assert.Equal("success", dal.resultForUploadDoc);
 
@@ -236,6 +248,12 @@ namespace UtilityClass.Tests
             Assert.Equal("", dal.downloadFile(revisions[1], downloaded, null, false));
             Assert.True(dal.mreForECMDocDownload.WaitOne(20000));
             Assert.Equal(second, File.ReadAllBytes(downloaded));
+
+            // A folder stands where the model would be saved: the download ends and says so.
+            string taken = Directory.CreateDirectory(Path.Combine(folder, "taken.nwd")).FullName;
+            dal.mreForECMDocDownload.Reset();
+            dal.downloadFile(revisions[1], taken, null, false);
+            Assert.True(dal.mreForECMDocDownload.WaitOne(20000));
 
             // No service listens on port 1.
             TestProfile.SignIn("http://127.0.0.1:1/MSPluginWebService/resources/MSPluginWS/", User, Password);

@@ -21,4 +21,16 @@ namespace UtilityClass.Tests
             Assert.False(validator.ValidateString(Validator.ValidatorType.Port, "http"));
         }
     }
+
+    // The server name the issue and RFI windows show for the service URL.
+    public class ServerNameTests
+    {
+        [Fact]
+        public void TheServerNameIsTheHostOrWhatPrecedesTheServiceName()
+        {
+            Assert.Equal("pm.example.com", UtilityFunctions.ExtractDisplayNameFromWebServiceURL("https://pm.example.com/MSPluginWebService/resources/MSPluginWS/"));
+            Assert.Equal("pm.example.com/app", UtilityFunctions.ExtractDisplayNameFromWebServiceURL("https://pm.example.com/app/MSPluginWebService/resources/MSPluginWS/"));
+            Assert.Equal("pm.example.com", UtilityFunctions.ExtractDisplayNameFromWebServiceURL("https://pm.example.com/api/ws/"));
+        }
+    }
 }
