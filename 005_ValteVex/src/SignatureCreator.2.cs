@@ -203,9 +203,28 @@ namespace ValteVex
                         if (tag != null && (string)tag.Val == contenTag)
                         {
 
+                            // The picture goes in a run: a block control holds it in a paragraph,
+                            // an inline control holds the run, a table-cell control in its cell's
+                            // paragraph.
+                            DocumentFormat.OpenXml.Wordprocessing.Run picRun = new DocumentFormat.OpenXml.Wordprocessing.Run(pic);
                             SdtContentBlock blockControlContent = contentControl.GetFirstChild<SdtContentBlock>(); //获取内容控件内容(移除后添加新的Pic)
-                            blockControlContent.RemoveAllChildren();
-                            blockControlContent.Append(pic);
+                            SdtContentRun runControlContent = contentControl.GetFirstChild<SdtContentRun>();
+                            if (blockControlContent != null)
+                            {
+                                blockControlContent.RemoveAllChildren();
+                                blockControlContent.Append(new DocumentFormat.OpenXml.Wordprocessing.Paragraph(picRun));
+                            }
+                            else if (runControlContent != null)
+                            {
+                                runControlContent.RemoveAllChildren();
+                                runControlContent.Append(picRun);
+                            }
+                            else
+                            {
+                                TableCell cell = contentControl.GetFirstChild<SdtContentCell>().GetFirstChild<TableCell>();
+                                cell.RemoveAllChildren<DocumentFormat.OpenXml.Wordprocessing.Paragraph>();
+                                cell.Append(new DocumentFormat.OpenXml.Wordprocessing.Paragraph(picRun));
+                            }
 
 
 
@@ -523,8 +542,8 @@ namespace ValteVex
                     {
                         if (col.Max < columnNumber && col.Width != null)
                         {
-                            left += col.Width;
-                            left = left - 8.38;
+                            // A column element covers the columns Min to Max.
+                            left += (col.Width - 8.38) * (col.Max - col.Min + 1);
                         }
                     }
 
@@ -695,8 +714,9 @@ namespace ValteVex
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                SetLastErrorInfo("WELTANO: Word(docx)内容控件ID签章错误,原因:" + e.ToString());
                 return false;
             }
         }

@@ -198,14 +198,19 @@ namespace ValteVex
         #endregion
         #region COM自定义方法
                       
-        public void GetInterfacceSafyOptions(int riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
+        // Only untrusted data (2) is safe: the control is not safe for an untrusted caller (1),
+        // such as any web page, to drive signing with the user's certificates.
+        public int GetInterfacceSafyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
-            pdwSupportedOptions = 1;
+            pdwSupportedOptions = 2;
             pdwEnabledOptions = 2;
+            return 0;
         }
 
-        public void SetInterfaceSafetyOptions(int riid, int dwOptionsSetMask, int dwEnabledOptions)
+        // Enabling safety for untrusted callers fails with E_FAIL.
+        public int SetInterfaceSafetyOptions(ref Guid riid, int dwOptionsSetMask, int dwEnabledOptions)
         {
+            return (dwOptionsSetMask & dwEnabledOptions & 1) != 0 ? unchecked((int)0x80004005) : 0;
         }
 
 

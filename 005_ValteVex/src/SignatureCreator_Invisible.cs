@@ -32,7 +32,7 @@ namespace ValteVex
                     return false;
                 }
                 //将原始文件拷贝一份为签名目标文件
-                File.Copy(m_filePath, savePath);
+                File.Copy(m_filePath, savePath, true);
                 //打开Word文件
                 if (File.Exists(savePath))
                 {

@@ -208,13 +208,36 @@ namespace ValteVex.Tests
         {
             BcCertificate certificate;
             SignatureCreator creator = Creator(TestDocuments.Docx("x"), out certificate);
-            string sealedPath = TestDocuments.TempPath(".docx");
 
-            Assert.True(creator.SealDocxWithContentID(sealedPath, "sealbox", 120, 60, ValidImage, ValidImage), creator.GetLastErrorInfo());
-            XElement control = Part(sealedPath, "word/document.xml").Descendants(W + "sdt").Single();
-            string lineId = control.Descendants(O + "signatureline").Single().Attribute("id").Value;
-            Assert.True(Verifier(sealedPath).VerifyAllSignatures(0));
-            Assert.Equal(lineId, Verifier(sealedPath).GetSignatureLineId(1));
+            // A block control, one inside a paragraph and one that is a table cell.
+            foreach (string tag in new[] { "sealbox", "sealinline", "sealcell" })
+            {
+                string sealedPath = TestDocuments.TempPath(".docx");
+                Assert.True(creator.SealDocxWithContentID(sealedPath, tag, 120, 60, ValidImage, ValidImage), creator.GetLastErrorInfo());
+                XElement control = Part(sealedPath, "word/document.xml").Descendants(W + "sdt").Single(c => c.Descendants(W + "tag").Single().Attribute(W + "val").Value == tag);
+                XElement line = control.Descendants(O + "signatureline").Single();
+                // The picture stands in a run of a paragraph, as the schema wants.
+                Assert.Equal(W + "r", line.Parent.Parent.Parent.Name);
+                Assert.NotEmpty(line.Ancestors(W + "p"));
+                Assert.True(Verifier(sealedPath).VerifyAllSignatures(0));
+                Assert.Equal(line.Attribute("id").Value, Verifier(sealedPath).GetSignatureLineId(1));
+            }
+        }
+
+        [Fact]
+        public void TheSignerIsNotMarkedSafeForAnUntrustedCaller()
+        {
+            // Scripting hosts ask for the system's IObjectSafety.
+            Assert.Equal(new Guid("CB5BDC81-93C1-11CF-8F20-00805F2CD064"), typeof(IObjectSafety).GUID);
+            IObjectSafety safety = new SignatureCreator();
+            Guid dispatch = new Guid("00020400-0000-0000-C000-000000000046");
+            int supported, enabled;
+
+            Assert.Equal(0, safety.GetInterfacceSafyOptions(ref dispatch, out supported, out enabled));
+            Assert.Equal(0, supported & 1);
+            Assert.Equal(0, enabled & 1);
+            Assert.NotEqual(0, safety.SetInterfaceSafetyOptions(ref dispatch, 1, 1));
+            Assert.Equal(0, safety.SetInterfaceSafetyOptions(ref dispatch, 2, 2));
         }
 
         [Fact]

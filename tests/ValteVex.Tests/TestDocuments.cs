@@ -64,7 +64,8 @@ namespace ValteVex.Tests
             }
         }
 
-        // A docx with a paragraph holding the keyword and a content control tagged "sealbox".
+        // A docx with a paragraph holding the keyword and content controls tagged "sealbox" (a
+        // block), "sealinline" (in a paragraph) and "sealcell" (a table cell).
         public static string Docx(string keyword)
         {
             string path = TempPath(".docx");
@@ -75,7 +76,13 @@ namespace ValteVex.Tests
                     new DocumentFormat.OpenXml.Wordprocessing.Paragraph(new Run(new Text("Contract text."))),
                     new DocumentFormat.OpenXml.Wordprocessing.Paragraph(new Run(new Text("Signed by " + keyword))),
                     new SdtBlock(new SdtProperties(new Tag { Val = "sealbox" }),
-                        new SdtContentBlock(new DocumentFormat.OpenXml.Wordprocessing.Paragraph(new Run(new Text("Seal here")))))));
+                        new SdtContentBlock(new DocumentFormat.OpenXml.Wordprocessing.Paragraph(new Run(new Text("Seal here"))))),
+                    new DocumentFormat.OpenXml.Wordprocessing.Paragraph(new Run(new Text("Witness: ")),
+                        new SdtRun(new SdtProperties(new Tag { Val = "sealinline" }), new SdtContentRun(new Run(new Text("seal"))))),
+                    new DocumentFormat.OpenXml.Wordprocessing.Table(new TableRow(new TableCell(new DocumentFormat.OpenXml.Wordprocessing.Paragraph(new Run(new Text("Approved")))),
+                        new SdtCell(new SdtProperties(new Tag { Val = "sealcell" }),
+                            new SdtContentCell(new TableCell(new DocumentFormat.OpenXml.Wordprocessing.Paragraph(new Run(new Text("seal")))))))),
+                    new DocumentFormat.OpenXml.Wordprocessing.Paragraph()));
             }
             return path;
         }
