@@ -65,6 +65,10 @@ namespace FenriZo
         private string _strViewpointSnapshotFilePath = string.Empty;
         private bool _bPNGSnapshotConvertedtoPDF = false;
         private bool _bViewpointSnapshotSaved = false;
+        // Set once the viewpoint is in its folder; the Issue or RFI is created only then.
+        private bool _bViewpointCreated = false;
+        // Set when the user picks Retry in a worker; its completion handler starts the step again.
+        private bool _bRetryRequested = false;
 
         SylaRoPmItemType _SylaRoPmItemType;
 
@@ -158,46 +162,52 @@ namespace FenriZo
         {
             try
             {
-                bool checkForFolder = false;
-                Document doc_CurrentView = Autodesk.Navisworks.Api.Application.ActiveDocument;
-                InwOpFolderView fFolder = null;
-
-                foreach (SavedItem sItem in doc_CurrentView.SavedViewpoints.Value)
-                {
-                    if (sItem.IsGroup)
+                _bViewpointCreated = false;
+                // This runs on the background worker thread, but the host's document and COM
+                // state belong to the UI thread, so the folder and viewpoint work is done there.
+                System.Windows.Application.Current.Dispatcher.Invoke(
+                    delegate
                     {
-                        if(_SylaRoPmItemType == SylaRoPmItemType.Issue)
+                        bool checkForFolder = false;
+                        Document doc_CurrentView = Autodesk.Navisworks.Api.Application.ActiveDocument;
+                        InwOpFolderView fFolder = null;
+
+                        foreach (SavedItem sItem in doc_CurrentView.SavedViewpoints.Value)
                         {
-                            if (sItem.DisplayName == ConfigurationHandler.ISSUE_FOLDER_NAME)
+                            if (sItem.IsGroup)
                             {
-                                checkForFolder = true;
+                                if(_SylaRoPmItemType == SylaRoPmItemType.Issue)
+                                {
+                                    if (sItem.DisplayName == ConfigurationHandler.ISSUE_FOLDER_NAME)
+                                    {
+                                        checkForFolder = true;
+                                    }
+                                }
+                                else if (_SylaRoPmItemType == SylaRoPmItemType.RFI)
+                                {
+                                    if (sItem.DisplayName == ConfigurationHandler.RFI_FOLDER_NAME)
+                                    {
+                                        checkForFolder = true;
+                                    }
+                                }
                             }
                         }
-                        else if (_SylaRoPmItemType == SylaRoPmItemType.RFI)
+
+                        if (!checkForFolder)
                         {
-                            if (sItem.DisplayName == ConfigurationHandler.RFI_FOLDER_NAME)
-                            {
-                                checkForFolder = true;
-                            }
+                            InwOpState10 oState = ComApiBridge.State;
+                            //Create a folder (also known as a group item)
+                            dynamic f = oState.ObjectFactory(nwEObjectType.eObjectType_nwOpFolderView);
+                            fFolder = f as InwOpFolderView;
+                            // add the group to Saved views
+                            f.Name = _strfolderName;
+                            oState.SavedViews().Add(f);
                         }
+
+
+                        SaveViewpointinFolder();
                     }
-                }
-
-                if (!checkForFolder)
-                {
-                    InwOpState10 oState = ComApiBridge.State;
-                    //Create a folder (also known as a group item)
-                    dynamic f = oState.ObjectFactory(nwEObjectType.eObjectType_nwOpFolderView);
-                    fFolder = f as InwOpFolderView;
-                    // add the group to Saved views
-                    f.Name = _strfolderName;
-                    oState.SavedViews().Add(f);
-                }
-
-
-                // This runs on the background worker thread, and the viewpoint work inside it is
-                // done from that thread and not through the dispatcher.
-                SaveViewpointinFolder();
+                );
             }
             catch (Exception ex)
             {
@@ -229,7 +239,8 @@ namespace FenriZo
                 }
                 else if (result == DialogResult.Retry)
                 {
-                    createandCheckFolder();
+                    // This worker is still busy; its completion handler starts the retry.
+                    _bRetryRequested = true;
                 }
                 else if (result == DialogResult.Ignore)
                 {
@@ -245,7 +256,7 @@ namespace FenriZo
                 }
                 else if (_SylaRoPmItemType == SylaRoPmItemType.RFI)
                 {
-                    localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy"), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
+                    localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
                 }
                 Log.WriteLog("CreateIssueAndViewpoint", "worker_CreateFolder", ex.Message, LogType.Local);
             }
@@ -323,6 +334,7 @@ namespace FenriZo
                             // item.
                             SavePts.AddCopy(vp);
                             SavePts.Move((GroupItem)SavePts.RootItem, SavePts.Value.Count - 1, Folder, Folder.Children.Count);
+                            _bViewpointCreated = true;
 
                             System.Windows.Application.Current.Dispatcher.Invoke(
                                 delegate
@@ -369,6 +381,7 @@ namespace FenriZo
 
                         if (result == DialogResult.Abort)
                         {
+                            _bViewpointCreated = false;
                             System.Windows.Application.Current.Dispatcher.Invoke(
                                 delegate
                                 {
@@ -396,6 +409,7 @@ namespace FenriZo
                         }
                         else if (result == DialogResult.Ignore)
                         {
+                            _bViewpointCreated = false;
                             System.Windows.Application.Current.Dispatcher.Invoke(
                                 delegate
                                 {
@@ -410,7 +424,7 @@ namespace FenriZo
                         }
                         else if (_SylaRoPmItemType == SylaRoPmItemType.RFI)
                         {
-                            localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy"), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
+                            localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
                         }
                         Log.WriteLog("CreateIssueAndViewpoint", "SaveViewpointinFolder(Inner Loop)", ex.Message, LogType.Local);
                       }
@@ -443,10 +457,9 @@ namespace FenriZo
                     {
                         if (item.IsGroup)
                         {
-                            // The cast assumes every child of a group is a SavedViewpoint; a
-                            // nested folder would throw here and end in the catch, returning the
-                            // name reached so far.
-                            foreach (SavedViewpoint child in (item as GroupItem).Children)
+                            // Only the viewpoints of a group are compared; a nested folder is
+                            // passed over.
+                            foreach (SavedViewpoint child in (item as GroupItem).Children.OfType<SavedViewpoint>())
                             {
                                 if (child.DisplayName == newViewpoint.DisplayName)
                                 {
@@ -723,13 +736,12 @@ namespace FenriZo
                     {
                         // delete the already created viewpoint
                         sylaroPMItem.SuccessFlag = false;
-                        // This runs on the worker thread, so the Yes/No box and DeleteViewpoint
-                        // touch the document from the background thread rather than through the
-                        // dispatcher.
+                        // This runs on the worker thread, so DeleteViewpoint changes the document
+                        // through the dispatcher.
                         DialogResult resultofUserResponse = System.Windows.Forms.MessageBox.Show("SylaRo Issue can not be created. " + errmsg + " \n\n Do you want to delete the created Viewpoint?", "SylaRo - Add Issue", System.Windows.Forms.MessageBoxButtons.YesNo);
                         if (resultofUserResponse == System.Windows.Forms.DialogResult.Yes)
                         {
-                            bool bIsViewpointDeleted = DeleteViewpoint();
+                            bool bIsViewpointDeleted = System.Windows.Application.Current.Dispatcher.Invoke(() => DeleteViewpoint());
                             if (bIsViewpointDeleted)
                             {
                                 ErrorBox.ShowError("SylaRo - Add Issue", "Viewpoint Deleted Successfully", SystemIcons.Error);
@@ -778,7 +790,8 @@ namespace FenriZo
                 }
                 else if (result == DialogResult.Retry)
                 {
-                    CreateIssueOrRFI();
+                    // This worker is still busy; its completion handler starts the retry.
+                    _bRetryRequested = true;
                 }
                 // This failure is recorded even when the user picks Retry, so one attempt that
                 // later succeeds can leave both a failure and a success entry in the local XML.
@@ -802,6 +815,12 @@ namespace FenriZo
         {
             try
             {
+                if (_bRetryRequested)
+                {
+                    _bRetryRequested = false;
+                    CreateIssueOrRFI();
+                    return;
+                }
                 PMItem sylaroPMItem = (PMItem)e.Result;
 
                 if (sylaroPMItem.SuccessFlag)
@@ -831,6 +850,12 @@ namespace FenriZo
         {
             try
             {
+                if (_bRetryRequested)
+                {
+                    _bRetryRequested = false;
+                    CreateIssueOrRFI();
+                    return;
+                }
                 PMItem sylaroPMItem = (PMItem)e.Result;
 
                 if (sylaroPMItem.SuccessFlag)
@@ -846,7 +871,7 @@ namespace FenriZo
             }
             catch (Exception ex)
             {
-                localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy"), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
+                localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
                 Log.WriteLog("CreateIssueAndViewpoint", "worker_ChangeViewpointNameRFI", ex.Message, LogType.Local);
             }
         }
@@ -873,7 +898,7 @@ namespace FenriZo
                     {
                         if (_SylaRoPmItemType == SylaRoPmItemType.Issue)
                         {
-                            foreach (SavedViewpoint child in (item as GroupItem).Children)
+                            foreach (SavedViewpoint child in (item as GroupItem).Children.OfType<SavedViewpoint>())
                             {
                                 if (child.DisplayName == _strUniqueViewpointName)
                                 {
@@ -921,7 +946,7 @@ namespace FenriZo
                         }
                         else if (_SylaRoPmItemType == SylaRoPmItemType.RFI)
                         {
-                            foreach (SavedViewpoint child in (item as GroupItem).Children)
+                            foreach (SavedViewpoint child in (item as GroupItem).Children.OfType<SavedViewpoint>())
                             {
                                 if (child.DisplayName == _strUniqueViewpointName)
                                 {
@@ -968,7 +993,7 @@ namespace FenriZo
                 else if (_SylaRoPmItemType == SylaRoPmItemType.RFI)
                 {
                     ErrorBox.ShowError("Operation Complete", "RFI - " + sylaroPMItem.Descid + " successfully created and is linked to Viewpoint - " + sylaroPMItem.Descid + "- " + _strTitle + " [" + sylaroPMItem.TempPMObjId + "]", SystemIcons.Error);
-                    localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy"), _strAnswer, ConfigurationHandler.FLOW_SUCCESS);
+                    localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture), _strAnswer, ConfigurationHandler.FLOW_SUCCESS);
                 }
                 bIsItemRenamed = true;
             }
@@ -1027,7 +1052,17 @@ namespace FenriZo
         /// <param name="e"></param>
         public void worker_ViewpointCreationCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            CreateIssueOrRFI();
+            // A retry chosen after an error starts once this worker has finished; the Issue or RFI
+            // is created only after its viewpoint was.
+            if (_bRetryRequested)
+            {
+                _bRetryRequested = false;
+                createandCheckFolder();
+            }
+            else if (_bViewpointCreated)
+            {
+                CreateIssueOrRFI();
+            }
         }
 
 
@@ -1180,7 +1215,7 @@ namespace FenriZo
                         DialogResult resultofUserResponse = System.Windows.Forms.MessageBox.Show("SylaRo RFI can not be created.  " + errmsg + " \n\n Do you want to delete the created Viewpoint?", "SylaRo - Add RFI", System.Windows.Forms.MessageBoxButtons.YesNo);
                         if (resultofUserResponse == System.Windows.Forms.DialogResult.Yes)
                         {
-                            bool bIsViewpointDeleted = DeleteViewpoint();
+                            bool bIsViewpointDeleted = System.Windows.Application.Current.Dispatcher.Invoke(() => DeleteViewpoint());
                             if (bIsViewpointDeleted)
                             {
                                 ErrorBox.ShowError("SylaRo - Add RFI", "Viewpoint Deleted Successfully", SystemIcons.Error);
@@ -1228,9 +1263,10 @@ namespace FenriZo
                 }
                 else if (result == DialogResult.Retry)
                 {
-                    CreateIssueOrRFI();
+                    // This worker is still busy; its completion handler starts the retry.
+                    _bRetryRequested = true;
                 }
-                localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy"), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
+                localXml.addUserDetailsForRFI(_selectedProject, _strDescription, _strTitle, _RFIStatus, _RFIResponsibility, _strDueDate.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture), _strAnswer, ConfigurationHandler.FLOW_FAILURE);
                 Log.WriteLog("CreateIssueAndViewpoint", "worker_CreateRFI", ex.Message, LogType.Local);
                 e.Result = sylaroPMItem;
             }
@@ -1253,7 +1289,7 @@ namespace FenriZo
                     {
                         if (_SylaRoPmItemType == SylaRoPmItemType.Issue)
                         {
-                            foreach (SavedViewpoint child in (item as GroupItem).Children)
+                            foreach (SavedViewpoint child in (item as GroupItem).Children.OfType<SavedViewpoint>())
                             {
                                 if (child.DisplayName == _strUniqueViewpointName)
                                 {
@@ -1271,7 +1307,7 @@ namespace FenriZo
                         }
                         else if (_SylaRoPmItemType == SylaRoPmItemType.RFI)
                         {
-                            foreach (SavedViewpoint child in (item as GroupItem).Children)
+                            foreach (SavedViewpoint child in (item as GroupItem).Children.OfType<SavedViewpoint>())
                             {
                                 if (child.DisplayName == _strUniqueViewpointName)
                                 {

@@ -20,10 +20,10 @@ namespace FenriZo
         // Static
         public static int N_ACTIVE_DOWNLOADS = 0;
         /// <summary>
-        /// Compared with == in UserControl_Loaded, so a count that passes this limit no longer
-        /// blocks new downloads.
+        /// The downloads that run at once; the others wait on their threads for a free slot.
         /// </summary>
         public const int MAX_CONCURRENT_DOWNLOAD_LIMIT = 1;
+        static readonly SemaphoreSlim s_downloadSlots = new SemaphoreSlim(MAX_CONCURRENT_DOWNLOAD_LIMIT);
         
         // Private data members
         string m_strFileName;
@@ -127,20 +127,13 @@ namespace FenriZo
         }
 
         /// <summary>
-        /// Starts the download on a background thread when the control is first shown and the
-        /// concurrency limit allows it.
+        /// Starts the download on a background thread when the control is first shown; past the
+        /// concurrency limit the thread waits for a free slot.
         /// </summary>
         private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             try
             {
-                // When the limit is reached the control returns and stays PENDING; nothing here
-                // starts it later.
-                if (N_ACTIVE_DOWNLOADS == MAX_CONCURRENT_DOWNLOAD_LIMIT)
-                {
-                    return;
-                }
-
                 // A target directory of 248 characters or more is skipped, the classic Windows
                 // directory path limit.
                 if (!string.IsNullOrEmpty(m_strTargetDirectory) && m_strTargetDirectory.Length < 248)
@@ -165,9 +158,8 @@ namespace FenriZo
                     t.IsBackground = true;
                     t.Start();
 
-                    // The counter is raised and lowered with ++ and -- without a lock, from the UI
-                    // thread and the download thread.
-                    N_ACTIVE_DOWNLOADS++;
+                    // The counter is raised on the UI thread and lowered on the download thread.
+                    Interlocked.Increment(ref N_ACTIVE_DOWNLOADS);
                 }
             }
             catch (Exception ex)
@@ -181,6 +173,7 @@ namespace FenriZo
         /// </summary>
         private void DownloadECMDoc(Action<int, long> updateProgress, ECMDocument ecmDoc, string ecmDocDownloadPath)
         {
+            s_downloadSlots.Wait();
             try
             {
                 // The event is reset before downloadFile so that WaitOne below blocks until the
@@ -244,7 +237,8 @@ namespace FenriZo
             }
             finally
             {
-                N_ACTIVE_DOWNLOADS--;
+                Interlocked.Decrement(ref N_ACTIVE_DOWNLOADS);
+                s_downloadSlots.Release();
             }
         }
 

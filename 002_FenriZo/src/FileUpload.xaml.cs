@@ -87,9 +87,9 @@ namespace FenriZo
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log.WriteLog("FileUpload", "btnAddFile_Click", ex.Message, LogType.ERROR);
             }
 
         }

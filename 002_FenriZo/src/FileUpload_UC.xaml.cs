@@ -230,76 +230,86 @@ namespace FenriZo
                         // delegate.
                         Dispatcher.Invoke(new Action(async () =>
                         {
-                            if (MessageBox.Show("File with same name already exists on the Server. Do you wish to upload it as a revision?", "Upload", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                            // What this async delegate throws after its await would reach the UI
+                            // thread past the worker's catch, so it is caught here.
+                            try
                             {
-                                //upload revision here
-                                Dictionary<string, string> _dictResponseRev = new Dictionary<string, string>();
-                                // A revision goes to the existing server object, identified by its
-                                // key from the presence check, instead of creating a new document.
-                                _dictResponseRev = await m_objDAL.UploadECMDocumentRevision(m_strFullFilePath, m_uploadToProj.ID.ToString(), _ecmDoc.objectOraseq, ConfigurationHandler.DOCTYPE_BIM, false);
-
-                                m_fileUploadedAs = FileUploadedAs.REVISION;
-                                Dispatcher.Invoke(() =>
+                                if (MessageBox.Show("File with same name already exists on the Server. Do you wish to upload it as a revision?", "Upload", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                                 {
-                                    pbUploadProgress.IsIndeterminate = false;
-                                    pbUploadProgress.Value = 100.0;
-                                    lbUploadStatus.Visibility = System.Windows.Visibility.Visible;
-                                    lbUploadStatus.Text = _dictResponseRev["result"];
-                                    lbUploadStatus.ToolTip = _dictResponseRev["resultMessage"];
-                                    lbFileName.SetValue(Grid.ColumnProperty, 3);
-                                    pbUploadProgress.SetValue(Grid.ColumnProperty, 3);
-                                    lbFileName.SetValue(Grid.ColumnSpanProperty, 13);
-                                    pbUploadProgress.SetValue(Grid.ColumnSpanProperty, 13);
-                                    imgfileUploadedAs.Visibility = System.Windows.Visibility.Visible;
-                                    if (_dictResponseRev["result"] == "Success")
-                                    {
-                                        imgfileUploadedAs.Source = (ImageSource)Resources["rsImg_rev"];
-                                        imgfileUploadedAs.ToolTip = "Uploaded as a revision";
-                                    }
+                                    //upload revision here
+                                    Dictionary<string, string> _dictResponseRev = new Dictionary<string, string>();
+                                    // A revision goes to the existing server object, identified by its
+                                    // key from the presence check, instead of creating a new document.
+                                    _dictResponseRev = await m_objDAL.UploadECMDocumentRevision(m_strFullFilePath, m_uploadToProj.ID.ToString(), _ecmDoc.objectOraseq, ConfigurationHandler.DOCTYPE_BIM, false);
 
-                                    else
+                                    m_fileUploadedAs = FileUploadedAs.REVISION;
+                                    Dispatcher.Invoke(() =>
                                     {
-                                        pbUploadProgress.Foreground = Brushes.Red;
-                                        lbUploadStatus.Foreground = Brushes.Red;
-                                        imgfileUploadedAs.Source = (ImageSource)Resources["rsImg_err"];
-                                        imgfileUploadedAs.ToolTip = "Failed to upload";
-                                        lbUploadStatus.ToolTip = "Failed to upload" + "\n\n" + _dictResponseRev["resultMessage"];
-                                    }
+                                        pbUploadProgress.IsIndeterminate = false;
+                                        pbUploadProgress.Value = 100.0;
+                                        lbUploadStatus.Visibility = System.Windows.Visibility.Visible;
+                                        lbUploadStatus.Text = _dictResponseRev["result"];
+                                        lbUploadStatus.ToolTip = _dictResponseRev["resultMessage"];
+                                        lbFileName.SetValue(Grid.ColumnProperty, 3);
+                                        pbUploadProgress.SetValue(Grid.ColumnProperty, 3);
+                                        lbFileName.SetValue(Grid.ColumnSpanProperty, 13);
+                                        pbUploadProgress.SetValue(Grid.ColumnSpanProperty, 13);
+                                        imgfileUploadedAs.Visibility = System.Windows.Visibility.Visible;
+                                        if (_dictResponseRev["result"] == "Success")
+                                        {
+                                            imgfileUploadedAs.Source = (ImageSource)Resources["rsImg_rev"];
+                                            imgfileUploadedAs.ToolTip = "Uploaded as a revision";
+                                        }
 
-                                    Run runObj = new Run(m_strFileName);
-                                    Hyperlink link = new Hyperlink(runObj);
-                                    link.Click += DownloadDirNameHyperlink_Click;
-                                    hlFileName.Content = link;
-                                    lbFileName.Visibility = System.Windows.Visibility.Hidden;
-                                    hlFileName.Visibility = System.Windows.Visibility.Visible;
-                                    btnOpenModel.Visibility = System.Windows.Visibility.Visible;
-                                });
-                                N_ACTIVE_UPLOADS--;
+                                        else
+                                        {
+                                            pbUploadProgress.Foreground = Brushes.Red;
+                                            lbUploadStatus.Foreground = Brushes.Red;
+                                            imgfileUploadedAs.Source = (ImageSource)Resources["rsImg_err"];
+                                            imgfileUploadedAs.ToolTip = "Failed to upload";
+                                            lbUploadStatus.ToolTip = "Failed to upload" + "\n\n" + _dictResponseRev["resultMessage"];
+                                        }
+
+                                        Run runObj = new Run(m_strFileName);
+                                        Hyperlink link = new Hyperlink(runObj);
+                                        link.Click += DownloadDirNameHyperlink_Click;
+                                        hlFileName.Content = link;
+                                        lbFileName.Visibility = System.Windows.Visibility.Hidden;
+                                        hlFileName.Visibility = System.Windows.Visibility.Visible;
+                                        btnOpenModel.Visibility = System.Windows.Visibility.Visible;
+                                    });
+                                    N_ACTIVE_UPLOADS--;
+                                }
+
+                                else
+                                {
+
+                                    Dispatcher.Invoke(() =>
+                                    {
+
+                                        pbUploadProgress.IsIndeterminate = false;
+                                        lbFileName.SetValue(Border.BorderThicknessProperty, new Thickness(0.5, 0.5, 0.5, 0.5));
+                                        lbFileName.FontWeight = FontWeights.Normal;
+                                        // Narrowing back to 7 columns uncovers the Restore, Upload and
+                                        // Remove buttons in columns 10 to 15, so the user can edit the
+                                        // title and try again.
+                                        lbFileName.SetValue(Grid.ColumnSpanProperty, 7);
+                                        pbUploadProgress.SetValue(Grid.ColumnSpanProperty, 7);
+                                        pbUploadProgress.Visibility = System.Windows.Visibility.Hidden;
+                                        btnStartUpload.Visibility = System.Windows.Visibility.Visible;
+                                        btnRemove.Visibility = System.Windows.Visibility.Visible;
+                                        btnRestoreOriginalName.Visibility = System.Windows.Visibility.Visible;
+                                        lbFileName.IsEnabled = true;
+                                        btnStartUpload.IsEnabled = true;
+
+                                    });
+
+                                    N_ACTIVE_UPLOADS--;
+                                }
                             }
-
-                            else
+                            catch (Exception ex)
                             {
-
-                                Dispatcher.Invoke(() =>
-                                {
-
-                                    pbUploadProgress.IsIndeterminate = false;
-                                    lbFileName.SetValue(Border.BorderThicknessProperty, new Thickness(0.5, 0.5, 0.5, 0.5));
-                                    lbFileName.FontWeight = FontWeights.Normal;
-                                    // Narrowing back to 7 columns uncovers the Restore, Upload and
-                                    // Remove buttons in columns 10 to 15, so the user can edit the
-                                    // title and try again.
-                                    lbFileName.SetValue(Grid.ColumnSpanProperty, 7);
-                                    pbUploadProgress.SetValue(Grid.ColumnSpanProperty, 7);
-                                    pbUploadProgress.Visibility = System.Windows.Visibility.Hidden;
-                                    btnStartUpload.Visibility = System.Windows.Visibility.Visible;
-                                    btnRemove.Visibility = System.Windows.Visibility.Visible;
-                                    btnRestoreOriginalName.Visibility = System.Windows.Visibility.Visible;
-                                    lbFileName.IsEnabled = true;
-                                    btnStartUpload.IsEnabled = true;
-
-                                });
-
+                                Log.WriteLog("FileUpload_UC", "worker_UploadFile", ex.Message, LogType.Error);
                                 N_ACTIVE_UPLOADS--;
                             }
                         }));
@@ -311,7 +321,8 @@ namespace FenriZo
                     // offered only after the user confirms.
                     m_bIsPresentOnServer = false;
                     //upload as New - If there is a failure in checking if document exist on Server
-                    if (MessageBox.Show("Tried but failed to check any revisions on Server. Will now attempt to upload as a New document on SylaRo. Want to continue?", "Upload", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                    // Asked on the UI thread, like the revision prompt.
+                    if (Dispatcher.Invoke(() => MessageBox.Show("Tried but failed to check any revisions on Server. Will now attempt to upload as a New document on SylaRo. Want to continue?", "Upload", MessageBoxButton.YesNo)) == MessageBoxResult.Yes)
                     {
                         Dictionary<string, string> _dictResponse = new Dictionary<string, string>();
                         _updateProgressCallback = UpdateUploadProgress;

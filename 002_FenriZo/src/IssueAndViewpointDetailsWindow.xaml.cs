@@ -437,9 +437,8 @@ namespace FenriZo
                 string result, errCode, errMsg;
                 DMRepoDAL objDmRepoDal = new DMRepoDAL();
                 var projects = objDmRepoDal.GetProjectList(ConfigurationHandler.userName, ConfigurationHandler.password, out result, out errCode, out errMsg);
-                // The sort runs before the null check below, so a null list throws here. The
-                // exception is logged by the catch, and the fetch-failure message is never shown.
-                projects = projects.OrderBy(x => x.Name).ToList();
+                // A failed fetch stays null for the check below, which shows the failure message.
+                projects = projects?.OrderBy(x => x.Name).ToList();
                 // GetProjects is called from a BackgroundWorker, so the UI updates are marshalled
                 // through the Dispatcher unless this already runs on the UI thread. Both branches
                 // apply the same logic.
@@ -851,10 +850,9 @@ namespace FenriZo
                         if (_issueRespList != null && SelectedIssueRespfromXML != null && !string.IsNullOrEmpty(SelectedIssueRespfromXML.IssueRespContactName) && !string.IsNullOrEmpty(SelectedIssueRespfromXML.IssueRespContactCode) && !_bLoadResp)
                         {
                             // The ProjectId comparison sits inside the FindIndex predicate, so it
-                            // is evaluated once per item. It reads SelectedProjectfromXML.ID,
-                            // which throws when a saved responsibility exists without a saved
-                            // project.
-                            var indexType = _issueRespList.FindIndex(i => i.IssueRespContactCode == SelectedIssueRespfromXML.IssueRespContactCode && i.IssueRespContactName == SelectedIssueRespfromXML.IssueRespContactName && ProjectId==SelectedProjectfromXML.ID.ToString());
+                            // is evaluated once per item. A saved responsibility without a saved
+                            // project is looked for in the chosen project.
+                            var indexType = _issueRespList.FindIndex(i => i.IssueRespContactCode == SelectedIssueRespfromXML.IssueRespContactCode && i.IssueRespContactName == SelectedIssueRespfromXML.IssueRespContactName && (SelectedProjectfromXML == null || ProjectId==SelectedProjectfromXML.ID.ToString()));
                             if (indexType != -1)
                             {
                                 listViewResponsibility.SelectedIndex = indexType;
@@ -878,10 +876,10 @@ namespace FenriZo
                                 view.Filter = ResponsbilityFilter;
 
                             }
-                            // In this branch the project check runs before FindIndex. Because
-                            // SelectedProjectfromXML is dereferenced when the other conditions
-                            // hold, a saved responsibility without a saved project throws here.
-                            if (_issueRespList != null && SelectedIssueRespfromXML != null && !string.IsNullOrEmpty(SelectedIssueRespfromXML.IssueRespContactName) && !string.IsNullOrEmpty(SelectedIssueRespfromXML.IssueRespContactCode) && !_bLoadResp && ProjectId == SelectedProjectfromXML.ID.ToString())
+                            // In this branch the project check runs before FindIndex. A saved
+                            // responsibility without a saved project is looked for in the chosen
+                            // project.
+                            if (_issueRespList != null && SelectedIssueRespfromXML != null && !string.IsNullOrEmpty(SelectedIssueRespfromXML.IssueRespContactName) && !string.IsNullOrEmpty(SelectedIssueRespfromXML.IssueRespContactCode) && !_bLoadResp && (SelectedProjectfromXML == null || ProjectId == SelectedProjectfromXML.ID.ToString()))
                             {
                                 var indexType = _issueRespList.FindIndex(i => i.IssueRespContactCode == SelectedIssueRespfromXML.IssueRespContactCode && i.IssueRespContactName == SelectedIssueRespfromXML.IssueRespContactName);
                                 if (indexType != -1)
@@ -1114,7 +1112,7 @@ namespace FenriZo
                         // server-status header update below.
                         if (!(string.IsNullOrEmpty(_objUserDetailsForIssueWithStatus.Title) &&
                             string.IsNullOrEmpty(_objUserDetailsForIssueWithStatus.Description) &&
-                            _objUserDetailsForIssueWithStatus.project == null &&
+                            _bIsEmptyProject &&
                             string.IsNullOrEmpty(_objUserDetailsForIssueWithStatus.IssueSeverity.IssueSeverityDesc) &&
                             string.IsNullOrEmpty(_objUserDetailsForIssueWithStatus.IssueStatus.IssueStatusDesc))
                             || !string.IsNullOrEmpty(_objUserDetailsForIssueWithStatus.IssueType.IssueTypeDesc))
@@ -1306,6 +1304,8 @@ namespace FenriZo
                 if (m_formProgressBar != null && m_formProgressBar.BgWorker != null && m_formProgressBar.BgWorker.IsBusy)
                 {
                     MessageBox.Show("Another operation already in Progress.", "Please Wait...");
+                    // The refused reload must not hold back the next project selection.
+                    _bProjectChange = false;
                     return;
                 }
                 m_formProgressBar = new ProgressBar();

@@ -2,6 +2,7 @@ namespace FenriZo
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Controls;
@@ -99,7 +100,8 @@ namespace FenriZo
             // the normal path.
             try
             {
-                _lstUUDISFetchedFromVP = FindUUIDsFromSavedViewpoints();
+                // The host's saved viewpoints are read on the UI thread.
+                _lstUUDISFetchedFromVP = Application.Current.Dispatcher.Invoke(() => FindUUIDsFromSavedViewpoints());
                 GetIssueInfoDetails(_lstUUDISFetchedFromVP);
                 LoadIssueMandatoryFields();
             }
@@ -133,9 +135,8 @@ namespace FenriZo
                 }
                 if (folderItem != null)
                 {
-                    // foreach casts every child to SavedViewpoint, so a nested group inside the
-                    // folder would throw. The catch below would then close the progress window.
-                    foreach (Autodesk.Navisworks.Api.SavedViewpoint item in folderItem.Children)
+                    // Only the folder's viewpoints are read; a nested group is passed over.
+                    foreach (Autodesk.Navisworks.Api.SavedViewpoint item in folderItem.Children.OfType<Autodesk.Navisworks.Api.SavedViewpoint>())
                     {
                         // Viewpoints without a Guid cannot be linked to a server issue, so they
                         // are left out of the query.
@@ -226,11 +227,11 @@ namespace FenriZo
                 }
                 else
                 {
-                    // Both the log error and the severity error lead to the same branch, but the
-                    // text shown is always issueLogErr.
+                    // Both the log error and the severity error lead to the same branch; the
+                    // severity error is shown when there is no log error.
                     if (!string.IsNullOrEmpty(issueLogErr) || !string.IsNullOrEmpty(issueSeverityErr))
                     {
-                        LoadFilterLogsPanel(issueLogErr);
+                        LoadFilterLogsPanel(!string.IsNullOrEmpty(issueLogErr) ? issueLogErr : issueSeverityErr);
                     }
                     else
                     {

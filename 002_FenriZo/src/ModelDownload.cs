@@ -335,8 +335,9 @@ namespace FenriZo
                 string strAuthenticationMessage;
                 string strAuthenticationLog;
                 List<Project> projects = m_dal.GetProjectList(ConfigurationHandler.userName, ConfigurationHandler.password, out strAuthenticationResult, out strAuthenticationMessage, out strAuthenticationLog);
-                // Projects are sorted by Name, but the headers show Text.
-                projects = projects.OrderBy(x => x.Name).ToList();
+                // Projects are sorted by Name, but the headers show Text. A failed fetch stays null
+                // for the check below.
+                projects = projects?.OrderBy(x => x.Name).ToList();
                 // GetProjects is called from a background worker, so the tree is normally filled
                 // through Dispatcher.Invoke; the direct branch covers a call made on the UI
                 // thread.
@@ -432,15 +433,17 @@ namespace FenriZo
                 }
                 else
                 {
-                    System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
-                    System.Windows.Forms.DialogResult result = folderBrowserDialog.ShowDialog();
-                    if (result == System.Windows.Forms.DialogResult.OK && !string.IsNullOrWhiteSpace(folderBrowserDialog.SelectedPath))
+                    using (System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog())
                     {
-                        pathToDownload = folderBrowserDialog.SelectedPath;
-                    }
-                    else
-                    {
-                        return;
+                        System.Windows.Forms.DialogResult result = folderBrowserDialog.ShowDialog();
+                        if (result == System.Windows.Forms.DialogResult.OK && !string.IsNullOrWhiteSpace(folderBrowserDialog.SelectedPath))
+                        {
+                            pathToDownload = folderBrowserDialog.SelectedPath;
+                        }
+                        else
+                        {
+                            return;
+                        }
                     }
                 }
 
@@ -563,7 +566,7 @@ namespace FenriZo
 
                         //recursively try to fetch and set visible qualifying TreeViewItems
                         filterQualifyingTreeViewItems.Clear();
-                        CallRecursive(tvServerBrowser, _strKeyword);
+                        this.Dispatcher.Invoke(() => CallRecursive(tvServerBrowser, _strKeyword));
 
                         //do set filtered TreeViewItem visibility to visible and search bubbled to TreeView Root
                         if (this.Dispatcher.CheckAccess())

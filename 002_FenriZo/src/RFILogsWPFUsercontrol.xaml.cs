@@ -115,8 +115,8 @@ namespace FenriZo
         {
             try
             {
-                //To Fetch the UUIDs from the viewpoints
-                _lstUUDISFetchedFromVP = FindUUIDsFromSavedViewpoints();
+                //To Fetch the UUIDs from the viewpoints, on the UI thread that owns the host's document
+                _lstUUDISFetchedFromVP = Application.Current.Dispatcher.Invoke(() => FindUUIDsFromSavedViewpoints());
 
                 // The order of these steps matters. LoadResponsibilityFromData builds its list
                 // from _lstRFIInfoItems, which GetRFIInfoDetails fills, and it closes the progress
@@ -195,7 +195,8 @@ namespace FenriZo
 
                 if (_RFIGrp != null)
                 {
-                    foreach (SavedViewpoint savedView in _RFIGrp.Children)
+                    // Only the folder's viewpoints are read; a subfolder is passed over.
+                    foreach (SavedViewpoint savedView in _RFIGrp.Children.OfType<SavedViewpoint>())
                     {
                         // Viewpoints with an empty GUID are skipped, so they never reach the
                         // server query.
@@ -293,11 +294,12 @@ namespace FenriZo
                 }
                 else
                 {
-                    // When the server sent a result or warning text, that result text is shown as
-                    // the panel message. A generic message is used only when both are empty.
+                    // When the server sent a result or warning text, the result text is shown as the
+                    // panel message, or the warning when there is no result. A generic message is
+                    // used only when both are empty.
                     if (!string.IsNullOrEmpty(resultRFIDetails) || !string.IsNullOrEmpty(strWarningRFIDetails))
                     {
-                        LoadFilterLogsPanel(resultRFIDetails);
+                        LoadFilterLogsPanel(!string.IsNullOrEmpty(resultRFIDetails) ? resultRFIDetails : strWarningRFIDetails);
                     }
                     else
                     {

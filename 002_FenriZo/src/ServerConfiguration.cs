@@ -310,6 +310,11 @@ namespace FenriZo
                     }
                     else
                         btnPwdPeek.Visible = true;
+                    // A typed password is masked, also when the box first showed its hint.
+                    if (txtPassword.Text != "Enter SylaRo password")
+                    {
+                        txtPassword.UseSystemPasswordChar = true;
+                    }
                 }
             }
             catch (Exception ex)
@@ -439,7 +444,9 @@ namespace FenriZo
                     password = txtPassword.Text.Trim();
                     UtilityClass.ConfigurationHandler.userName = userName;
                     UtilityClass.ConfigurationHandler.password = password;
-                    urlSet.Add(txtServiceURL1.Text.Trim());
+                    // The saved server joins the stored history.
+                    urlSet.UnionWith(UtilityClass.ConfigurationHandler.GetValueFromConfigFile("URLHistory").Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
+                    urlSet.Add(webserviceUrl.Trim());
                     string URLJoinedString = "";
                     foreach (var s in urlSet)
                     {
@@ -771,7 +778,8 @@ namespace FenriZo
                 if (chkTLSVersion.Checked)
                 {
                     UtilityClass.ConfigurationHandler.UpdateConfigFile(UtilityClass.ConfigurationHandler.USE_OLD_TLS_VER, true.ToString(),true);
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls;                    
+                    // The older TLS 1.0 is allowed beside the newer versions; the broken SSL 3 is not.
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 }
                 else
                 {

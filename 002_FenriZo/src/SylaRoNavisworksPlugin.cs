@@ -108,9 +108,8 @@ namespace FenriZo
                 if (!Directory.Exists(Path.GetDirectoryName(PluginConfigFilePath)))
                     Directory.CreateDirectory(Path.GetDirectoryName(PluginConfigFilePath));
 
-                // The dll is copied before its config; if the dll already exists File.Copy throws,
-                // and the config copy after it does not run.
-                File.Copy(_installDirectory + @"\FenriZo.dll", Path.GetDirectoryName(PluginConfigFilePath) + @"\FenriZo.dll");
+                // The dll is copied before its config, over a copy left without its config.
+                File.Copy(_installDirectory + @"\FenriZo.dll", Path.GetDirectoryName(PluginConfigFilePath) + @"\FenriZo.dll", true);
                 File.Copy(_installDirectory + @"\FenriZo.dll.config", PluginConfigFilePath);
             }
 
@@ -207,10 +206,11 @@ namespace FenriZo
                                 if (AuthenticationFlag == "success")
                                 {
                                     // A new RFI window is created on each click; the field keeps
-                                    // only the newest one, which the save callback later passes
-                                    // on.
-                                    m_objRFIsAndViewpointDetailsWindow = new RFIsAndViewpointDetailsWindow(UtilityClass.PMItem.SylaRoPmItemType.PMRFI, AuthenticationFlag);
-                                    m_objRFIsAndViewpointDetailsWindow.saveViewPointCallBack = new Func<UtilityClass.Project, string, string, UtilityClass.IssueStatus, DateTime, UtilityClass.IssueResponsibility, string, UtilityClass.PMItem.SylaRoPmItemType, bool>(saveViewPointCallBack);
+                                    // only the newest one, and each window's save callback passes
+                                    // on that window.
+                                    RFIsAndViewpointDetailsWindow rfiWindow = new RFIsAndViewpointDetailsWindow(UtilityClass.PMItem.SylaRoPmItemType.PMRFI, AuthenticationFlag);
+                                    m_objRFIsAndViewpointDetailsWindow = rfiWindow;
+                                    m_objRFIsAndViewpointDetailsWindow.saveViewPointCallBack = (project, description, title, status, dueDate, resp, answer, type) => saveViewPointCallBack(project, description, title, status, dueDate, resp, answer, type, rfiWindow);
                                     m_objRFIsAndViewpointDetailsWindow.Show();
                                 }
                             }
@@ -226,8 +226,9 @@ namespace FenriZo
                                 {
                                     // As with RFIs, each click creates a new window and the field
                                     // is overwritten with it.
-                                    m_objIssueAndViewpointDetailsWindow = new IssueAndViewpointDetailsWindow(UtilityClass.PMItem.SylaRoPmItemType.DMISSUE, AuthenticationFlag);
-                                    m_objIssueAndViewpointDetailsWindow.saveViewPointCallBackIssue = new Func<UtilityClass.Project, string, string, UtilityClass.PMItem.SylaRoPmItemType, UtilityClass.IssueType, UtilityClass.IssueSeverity, UtilityClass.IssueStatus, UtilityClass.IssueResponsibility, bool>(saveViewPointCallBackIssue);
+                                    IssueAndViewpointDetailsWindow issueWindow = new IssueAndViewpointDetailsWindow(UtilityClass.PMItem.SylaRoPmItemType.DMISSUE, AuthenticationFlag);
+                                    m_objIssueAndViewpointDetailsWindow = issueWindow;
+                                    m_objIssueAndViewpointDetailsWindow.saveViewPointCallBackIssue = (project, description, title, type, issueType, severity, status, resp) => saveViewPointCallBackIssue(project, description, title, type, issueType, severity, status, resp, issueWindow);
                                     m_objIssueAndViewpointDetailsWindow.Show();
                                 }
                             }
@@ -354,7 +355,7 @@ namespace FenriZo
         /// <param name="SylaRoPmItemType"></param>
         /// <param name="Answer"></param>
         /// <returns></returns>
-        private bool saveViewPointCallBack(UtilityClass.Project selectedProject, string description, string Title, UtilityClass.IssueStatus RFIStatus, DateTime DueDate, UtilityClass.IssueResponsibility RFIResp, string Answer, UtilityClass.PMItem.SylaRoPmItemType SylaRoPmItemType)
+        private bool saveViewPointCallBack(UtilityClass.Project selectedProject, string description, string Title, UtilityClass.IssueStatus RFIStatus, DateTime DueDate, UtilityClass.IssueResponsibility RFIResp, string Answer, UtilityClass.PMItem.SylaRoPmItemType SylaRoPmItemType, RFIsAndViewpointDetailsWindow rfiWindow)
         {
             try
             {
@@ -367,9 +368,8 @@ namespace FenriZo
 
                 if (SylaRoPmItemType == UtilityClass.PMItem.SylaRoPmItemType.PMRFI)
                 {
-                    // Uses the most recent RFI window, so the callback depends on the field set in
-                    // the btCreateRFI_ID case.
-                    CreateIssueAndViewpoint _objCreateIssueAndViewpoint = new CreateIssueAndViewpoint(selectedProject, description, Title, RFIStatus, DueDate, Answer, RFIResp, UtilityClass.ConfigurationHandler.RFI_FOLDER_NAME, m_objRFIsAndViewpointDetailsWindow, SylaRoPmItemType);
+                    // Uses the RFI window that is saving, not the most recent one.
+                    CreateIssueAndViewpoint _objCreateIssueAndViewpoint = new CreateIssueAndViewpoint(selectedProject, description, Title, RFIStatus, DueDate, Answer, RFIResp, UtilityClass.ConfigurationHandler.RFI_FOLDER_NAME, rfiWindow, SylaRoPmItemType);
                     _objCreateIssueAndViewpoint.createandCheckFolder();
                 }
                 
@@ -394,7 +394,7 @@ namespace FenriZo
         /// <param name="selectedIssueStatus"></param>
         /// <param name="selectedIssueResp"></param>
         /// <returns></returns>
-        private bool saveViewPointCallBackIssue(UtilityClass.Project selectedProject, string description, string Title, UtilityClass.PMItem.SylaRoPmItemType SylaRoPmItemType, UtilityClass.IssueType selectedType, UtilityClass.IssueSeverity selectedSeverity, UtilityClass.IssueStatus selectedIssueStatus, UtilityClass.IssueResponsibility selectedIssueResp)
+        private bool saveViewPointCallBackIssue(UtilityClass.Project selectedProject, string description, string Title, UtilityClass.PMItem.SylaRoPmItemType SylaRoPmItemType, UtilityClass.IssueType selectedType, UtilityClass.IssueSeverity selectedSeverity, UtilityClass.IssueStatus selectedIssueStatus, UtilityClass.IssueResponsibility selectedIssueResp, IssueAndViewpointDetailsWindow issueWindow)
         {
             try
             {
@@ -407,7 +407,7 @@ namespace FenriZo
 
                 if (SylaRoPmItemType == UtilityClass.PMItem.SylaRoPmItemType.DMISSUE)
                 {
-                    CreateIssueAndViewpoint _objCreateIssueAndViewpoint = new CreateIssueAndViewpoint(selectedProject, description, Title, UtilityClass.ConfigurationHandler.ISSUE_FOLDER_NAME, m_objIssueAndViewpointDetailsWindow, SylaRoPmItemType, selectedType, selectedSeverity, selectedIssueStatus, selectedIssueResp);
+                    CreateIssueAndViewpoint _objCreateIssueAndViewpoint = new CreateIssueAndViewpoint(selectedProject, description, Title, UtilityClass.ConfigurationHandler.ISSUE_FOLDER_NAME, issueWindow, SylaRoPmItemType, selectedType, selectedSeverity, selectedIssueStatus, selectedIssueResp);
                     _objCreateIssueAndViewpoint.createandCheckFolder();
                 }
 
@@ -427,8 +427,8 @@ namespace FenriZo
             string isSuccess = "";
             try
             {
-                // The animation is stopped only on the normal path; if the server call throws, the
-                // catch returns without stopping it.
+                // The animation is stopped on the normal path, and by the catch if the server call
+                // throws.
                 _animation.StartAnimation(new System.Drawing.Point());
 
                 string nextpage = "";
@@ -449,6 +449,7 @@ namespace FenriZo
             }
             catch (Exception exp)
             {
+                _animation.StopAnimation();
                 UtilityClass.Log.WriteLog("SylaRoNavisworksPlugin", "btConnect_ID", exp.Message, UtilityClass.LogType.Error);
                 return isSuccess;
             }
@@ -742,7 +743,7 @@ namespace FenriZo
             }
             catch (Exception exp)
             {
-
+                UtilityClass.Log.WriteLog("SylaRoNavisworksPlugin", "DisplayPMItemInBrowser", exp.Message, UtilityClass.LogType.Error);
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
 using UtilityClass;
@@ -23,10 +24,18 @@ namespace FenriZo.Tests
             using (var window = new ServerConfiguration())
             {
                 window.Show();
+                // Without a saved choice the older TLS option starts checked: TLS 1.0 is allowed
+                // beside the newer versions, SSL 3 never.
+                Assert.Equal(SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12, ServicePointManager.SecurityProtocol);
                 Field<TextBox>(window, "txtServiceURL1").Text = url;
                 Field<TextBox>(window, "txtTenantId").Text = "acme";
                 Field<TextBox>(window, "txtUsername").Text = "alice";
-                Field<TextBox>(window, "txtPassword").Text = "secret";
+                // The box shows its hint in clear; the password typed over it is masked.
+                TextBox password = Field<TextBox>(window, "txtPassword");
+                Assert.False(password.UseSystemPasswordChar);
+                password.Text = "secret";
+                typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(password, new object[] { new KeyEventArgs(Keys.T) });
+                Assert.True(password.UseSystemPasswordChar);
                 // Closes the "saved" message box that the save shows.
                 using (var closer = new Timer { Interval = 200 })
                 {
