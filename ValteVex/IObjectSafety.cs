@@ -19,7 +19,7 @@ namespace ValteVex
         /// and riid is the interface ID passed by reference.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
-            int GetInterfacceSafyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions);
+            int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions);
         [MethodImpl(MethodImplOptions.PreserveSig)]
             int SetInterfaceSafetyOptions(ref Guid riid, int dwOptionsSetMask, int dwEnabledOptions);
     }

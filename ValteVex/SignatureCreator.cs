@@ -200,7 +200,7 @@ namespace ValteVex
                       
         // Only untrusted data (2) is safe: the control is not safe for an untrusted caller (1),
         // such as any web page, to drive signing with the user's certificates.
-        public int GetInterfacceSafyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
+        public int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
             pdwSupportedOptions = 2;
             pdwEnabledOptions = 2;
@@ -414,11 +414,11 @@ namespace ValteVex
             {
                 string[] AryIss = issuersName.Split('|');
                 string QueryIssuer = "";
-                int cout = AryIss.Length;
+                int count = AryIss.Length;
                 foreach (string str in AryIss)
                 {
-                    cout -= 1;
-                    if (cout != 0)
+                    count -= 1;
+                    if (count != 0)
                     {
                         QueryIssuer += "IssuerCN~" + "'" + str + "'" + "||";
                         QueryIssuer += "IssuerO~" + "'" + str + "'" + "||";
@@ -477,17 +477,17 @@ namespace ValteVex
             //证书字符串
 
             // SelectCert's encoding keeps its header lines; only the Base64 between them is decoded.
-            byte[] certNetiveString = Convert.FromBase64String(System.Text.RegularExpressions.Regex.Replace(m_signCertEncode, "-----[^-]*-----", ""));
+            byte[] certBytes = Convert.FromBase64String(System.Text.RegularExpressions.Regex.Replace(m_signCertEncode, "-----[^-]*-----", ""));
 
 
-            IntPtr signCertdata = Marshal.AllocHGlobal(certNetiveString.Length);
+            IntPtr signCertdata = Marshal.AllocHGlobal(certBytes.Length);
             if (signCertdata == IntPtr.Zero)
             {
                 return IntPtr.Zero;
             }
-            Marshal.Copy(certNetiveString, 0, signCertdata, certNetiveString.Length);
+            Marshal.Copy(certBytes, 0, signCertdata, certBytes.Length);
 
-            IntPtr signCertPtr = WeltanoPKICertNewCert(signCertdata, certNetiveString.Length);
+            IntPtr signCertPtr = WeltanoPKICertNewCert(signCertdata, certBytes.Length);
             if (signCertPtr == IntPtr.Zero)
             {
                 return IntPtr.Zero;
@@ -542,7 +542,7 @@ namespace ValteVex
                 for (int i = 0; i < chainCount; i++)
                 {
                     X509ChainElement chElement = chElements[i];
-                    retChain[i] = (X509Certificate2)chElement.Certificate;
+                    retChain[i] = chElement.Certificate;
                 }
                 return retChain;
             }

@@ -36,8 +36,7 @@ namespace ValteVex
                 //打开Word文件
                 if (File.Exists(savePath))
                 {
-                    FileInfo fileinfo = null;
-                    fileinfo = new FileInfo(savePath);
+                    FileInfo fileinfo = new FileInfo(savePath);
                     if (fileinfo.Length > 0)//为了避免文档打开时，文档内容被破坏掉
                     {
                         using (Package package = Package.Open(savePath, FileMode.Open))
@@ -45,9 +44,9 @@ namespace ValteVex
                             if (package != null)
                             {
                                 //调用不可视签名函数
-                                string siganetIDStr = System.Guid.NewGuid().ToString("B"); ;//签名ID
+                                string setupID = System.Guid.NewGuid().ToString("B");//签名ID
                                 bool signResult = m_externSign.PackageDigitalSignature(package, m_signCertEncode,
-                                    m_signHashAlgo, m_manifestHashAlgo, siganetIDStr, "", "", "", m_tsaUrl, m_tsaHashAlgo,m_signCertPwd);
+                                    m_signHashAlgo, m_manifestHashAlgo, setupID, "", "", "", m_tsaUrl, m_tsaHashAlgo,m_signCertPwd);
 
                                 return signResult;
 

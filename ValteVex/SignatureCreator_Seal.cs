@@ -509,7 +509,6 @@ namespace ValteVex
                     VmlDrawingPart vmlDrawingPart = worksheetPart.AddNewPart<VmlDrawingPart>(drawPartId);
 
                     //获取Excel增加签名行指定位置
-                    string vml_id_shape = Guid.NewGuid().ToString("B");
                     XmlTextWriter textWriter = new XmlTextWriter(vmlDrawingPart.GetStream(FileMode.Create), Encoding.UTF8);
 
                     //计算Ofs偏移
@@ -562,16 +561,16 @@ namespace ValteVex
                         signatureProviderId = "{000CD6A4-0000-0000-C000-000000000046}";
                     }
 
-                    string confSinatureHtml = Resources.vmlDrawing1.ToString();
-                    confSinatureHtml = confSinatureHtml.Replace("{0}", left.ToString());
-                    confSinatureHtml = confSinatureHtml.Replace("{1}", top.ToString());
-                    confSinatureHtml = confSinatureHtml.Replace("{2}", width);
-                    confSinatureHtml = confSinatureHtml.Replace("{3}", height);
-                    confSinatureHtml = confSinatureHtml.Replace("{4}", rId);
-                    confSinatureHtml = confSinatureHtml.Replace("{5}", row_id);
-                    confSinatureHtml = confSinatureHtml.Replace("{6}", signatureProviderId);
+                    string signatureLineVml = Resources.vmlDrawing1;
+                    signatureLineVml = signatureLineVml.Replace("{0}", left.ToString());
+                    signatureLineVml = signatureLineVml.Replace("{1}", top.ToString());
+                    signatureLineVml = signatureLineVml.Replace("{2}", width);
+                    signatureLineVml = signatureLineVml.Replace("{3}", height);
+                    signatureLineVml = signatureLineVml.Replace("{4}", rId);
+                    signatureLineVml = signatureLineVml.Replace("{5}", row_id);
+                    signatureLineVml = signatureLineVml.Replace("{6}", signatureProviderId);
                     //用配置好的XML填充签名空白位置的XML 
-                    textWriter.WriteRaw(confSinatureHtml);
+                    textWriter.WriteRaw(signatureLineVml);
                     textWriter.Flush();
                     textWriter.Close();
 
@@ -801,8 +800,7 @@ namespace ValteVex
 
                 if (File.Exists(savePath))
                 {
-                    FileInfo fileinfo = null;
-                    fileinfo = new FileInfo(savePath);
+                    FileInfo fileinfo = new FileInfo(savePath);
                     if (fileinfo.Length > 0)//为了避免文档打开时，文档内容被破坏掉
                     {
                         //打开指定文件                    

@@ -233,7 +233,7 @@ namespace ValteVex.Tests
             Guid dispatch = new Guid("00020400-0000-0000-C000-000000000046");
             int supported, enabled;
 
-            Assert.Equal(0, safety.GetInterfacceSafyOptions(ref dispatch, out supported, out enabled));
+            Assert.Equal(0, safety.GetInterfaceSafetyOptions(ref dispatch, out supported, out enabled));
             Assert.Equal(0, supported & 1);
             Assert.Equal(0, enabled & 1);
             Assert.NotEqual(0, safety.SetInterfaceSafetyOptions(ref dispatch, 1, 1));
