@@ -7,7 +7,7 @@ namespace UtilityClass
         private static volatile PleaseWaitDlg _waitDialog;
         static object syncRoot = new Object();
         public bool animationStarted = false;
-        private System.Threading.Thread scanProcessThread;
+        private System.Threading.Thread animationThread;
         public Point location;
         public System.Threading.ManualResetEvent readytoclose;
         
@@ -20,9 +20,9 @@ namespace UtilityClass
             location = p;
             // Cleared so StopAnimation waits for this start's dialog rather than a previous one.
             readytoclose.Reset();
-            scanProcessThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.ShowAnimation));
-            scanProcessThread.IsBackground = true;
-            scanProcessThread.Start();
+            animationThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.ShowAnimation));
+            animationThread.IsBackground = true;
+            animationThread.Start();
             System.Threading.Thread.Sleep(500);
         }
         private void CloseDialog()
@@ -46,7 +46,7 @@ namespace UtilityClass
                     _waitDialog.Invoke(d);
                 }
                 else
-                    scanProcessThread.Abort();
+                    animationThread.Abort();
             }
             catch
             {

@@ -404,13 +404,13 @@ namespace UtilityClass {
                 credential.Target = target;
                 credential.Load();
 
-                String encryptedUsername = null;
-                String encryptedPassword = null;
-                encryptedUsername = DecryptCredentialsUsingDataProtection(credential.Username);
-                encryptedPassword = DecryptCredentialsUsingDataProtection(credential.Password);
+                String decryptedUsername = null;
+                String decryptedPassword = null;
+                decryptedUsername = DecryptCredentialsUsingDataProtection(credential.Username);
+                decryptedPassword = DecryptCredentialsUsingDataProtection(credential.Password);
 
-                credential.Username = encryptedUsername;
-                credential.Password = encryptedPassword;
+                credential.Username = decryptedUsername;
+                credential.Password = decryptedPassword;
 
                 return credential;
             }

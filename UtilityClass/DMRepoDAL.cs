@@ -1075,7 +1075,7 @@ namespace UtilityClass
                     
                     if (doc != null)
                     {
-                        string response1 = "";
+                        string responseDescription = "";
                         var issueRows = doc.Elements().Select(
                               type => new
                               {
@@ -1104,8 +1104,8 @@ namespace UtilityClass
                         }
                         foreach (var v in issueRows)
                         {
-                            response1 = v.Response;
-                            if (response1 != "success")
+                            responseDescription = v.Response;
+                            if (responseDescription != "success")
                             {
 
                             }
@@ -1232,7 +1232,7 @@ namespace UtilityClass
             errType = "";
             result = "";
             errmsg = "";
-            List<ViewpointThumbnail> obj = new List<ViewpointThumbnail>();
+            List<ViewpointThumbnail> thumbnails = new List<ViewpointThumbnail>();
             try
             {
                 BASE_URL = GetBaseURL();
@@ -1270,7 +1270,7 @@ namespace UtilityClass
                     XElement doc = XElement.Load(Strm);
                     if (doc != null)
                     {
-                        string response1 = "";
+                        string responseDescription = "";
                         var thumbnailRows = doc.Elements().Select(
                               type => new
                               {
@@ -1286,25 +1286,25 @@ namespace UtilityClass
                         }
                         foreach (var v in thumbnailRows)
                         {
-                            response1 = v.Response;
+                            responseDescription = v.Response;
                             result = v.Response;
-                            if (response1.ToLower() != "success".ToLower())
+                            if (responseDescription.ToLower() != "success".ToLower())
                             {
                                 errmsg = v.errorMessage;
                             }
                             else
                             {
-                                ViewpointThumbnail obj1 = new ViewpointThumbnail();
-                                obj1.UUId = v.UUId;
-                                obj1.filename = v.filename;
+                                ViewpointThumbnail thumbnail = new ViewpointThumbnail();
+                                thumbnail.UUId = v.UUId;
+                                thumbnail.filename = v.filename;
                                 if (!string.IsNullOrEmpty(v.VPThumnail))
                                 {
-                                    var bytes1 = Convert.FromBase64String(v.VPThumnail);
-                                    var stream = new System.IO.MemoryStream(bytes1);
-                                    obj1.VPThumnail = Image.FromStream(stream, true);
+                                    var imageBytes = Convert.FromBase64String(v.VPThumnail);
+                                    var stream = new System.IO.MemoryStream(imageBytes);
+                                    thumbnail.VPThumnail = Image.FromStream(stream, true);
                                 }
 
-                                obj.Add(obj1);
+                                thumbnails.Add(thumbnail);
                             }
                         }
                     }
@@ -1321,7 +1321,7 @@ namespace UtilityClass
                 if (e.Message.Contains("The remote server returned an error: (503) Server Unavailable.") || e.Message.Contains("Unable to connect to the remote server")) result = "Not able to connect with SylaRo server. Please try later.";
                 else result = e.Message;
             }
-            return obj;
+            return thumbnails;
         }
 
         public List<RFIListItems> getRFIInfoData(string userName, string password, string UUIDsdata, out string result, out string errType, out string errmsg)
@@ -1369,7 +1369,7 @@ namespace UtilityClass
 
                     if (doc != null)
                     {
-                        string response1 = "";
+                        string responseDescription = "";
                         var rfiRows = doc.Elements().Select(
                               type => new
                               {
@@ -1396,8 +1396,8 @@ namespace UtilityClass
                         }
                         foreach (var v in rfiRows)
                         {
-                            response1 = v.Response;
-                            if (response1 != "success")
+                            responseDescription = v.Response;
+                            if (responseDescription != "success")
                             {
 
                             }
@@ -1474,15 +1474,12 @@ namespace UtilityClass
                                 StringContent fileDetailsContent = new StringContent("{   \"PmdId\":" + new JavaScriptSerializer().Serialize(_pmdID) + "  ,\"PmdTitle\":" + new JavaScriptSerializer().Serialize(System.IO.Path.GetFileNameWithoutExtension(_filePath)) + ",\"PmdDesc1\": \"STRUCTURAL\",\"PmdDesc2\": \"DESCRIPTION 2 FIELD\",\"PmdProjUuid\": " + new JavaScriptSerializer().Serialize(_projUUID) + ",\"PmdTypeCode\": \"BIM\",\"PmdrComment\": \"RevisionNumber 0 \",\"PmdrRcvdDate\": \"" + today + "\",\"PmdrRevDate\": \"" + today + "\"}");
                                 content.Add(fileDetailsContent, "fileDetails");
                                 content.Add(streamContent, "document-content-file", System.IO.Path.GetFileName(_filePath));
-                                var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false);
-
-                                using (var message1 = message)
+                                using (var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false))
                                 {
-                                    var _statusCode = message1.StatusCode;
+                                    var _statusCode = message.StatusCode;
                                     var statusCodeString = _statusCode.ToString();
                                     _dictResponse.Add("statusCode", statusCodeString);
-                                    var json = await message1.Content.ReadAsStringAsync().ConfigureAwait(false);
-                                    var input = json;
+                                    var input = await message.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                                     if (_statusCode != System.Net.HttpStatusCode.OK)
                                     {
@@ -1739,13 +1736,10 @@ namespace UtilityClass
                         using (var streamContent = new StreamContent(fs))
                         {
                             content.Add(streamContent, Path.GetFileNameWithoutExtension(compressedFilePath), Path.GetFileName(compressedFilePath));
-                            var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false);
-
-                            using (var message1 = message)
+                            using (var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false))
                             {
-                                var _statusCode = message1.StatusCode;
-                                var json = await message1.Content.ReadAsStringAsync().ConfigureAwait(false);
-                                var input = json;
+                                var _statusCode = message.StatusCode;
+                                var input = await message.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                                 if (_statusCode != System.Net.HttpStatusCode.OK)
                                 {
@@ -1876,14 +1870,11 @@ namespace UtilityClass
                         {
                             //Replace file path with the file name (done to rename the metadata by server
                             content.Add(streamContent, Path.GetFileNameWithoutExtension(compressedFilePath), Path.GetFileName(compressedFilePath));
-                            var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false);
-
-                            using (var message1 = message)
+                            using (var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false))
                             {
-                                var _statusCode = message1.StatusCode;
+                                var _statusCode = message.StatusCode;
                                 var statusCodeString = _statusCode.ToString();
-                                var json = await message1.Content.ReadAsStringAsync().ConfigureAwait(false);
-                                var input = json;
+                                var input = await message.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                                 if (_statusCode != System.Net.HttpStatusCode.OK)
                                 {
@@ -1991,46 +1982,46 @@ namespace UtilityClass
                     if (doc.Elements(NPSLOCAL + "EcmDocmetaInfoUser").Count() > 0)
                     {
                         List<ECMDocument> toReturn = new List<ECMDocument>();
-                        foreach (XElement testInfoObj in doc.Elements(NPSLOCAL + "EcmDocmetaInfoUser"))
+                        foreach (XElement docMetaInfo in doc.Elements(NPSLOCAL + "EcmDocmetaInfoUser"))
                         {
-                            string result2 = testInfoObj.Element(NPSLOCAL + "ecmResponseDescription").Value;
-                            if (result2 != "success")
+                            string responseDescription = docMetaInfo.Element(NPSLOCAL + "ecmResponseDescription").Value;
+                            if (responseDescription != "success")
                             {
-                                Log.WriteLog("DMRepoDAL", "getECMDocDetails", "response description: " + result2 + " error: " + testInfoObj.Element(NPSLOCAL + "ecmErrorMsg").Value, LogType.MESSAGE);
-                                result = result2;
-                                errmsg = testInfoObj.Element(NPSLOCAL + "ecmErrorMsg").Value;
+                                Log.WriteLog("DMRepoDAL", "getECMDocDetails", "response description: " + responseDescription + " error: " + docMetaInfo.Element(NPSLOCAL + "ecmErrorMsg").Value, LogType.MESSAGE);
+                                result = responseDescription;
+                                errmsg = docMetaInfo.Element(NPSLOCAL + "ecmErrorMsg").Value;
                                 return null;
                             }
 
                             //otherwise all the ok
                             ECMDocument ecmDocObj = new ECMDocument();
 
-                            ecmDocObj.CreatedBy = testInfoObj.Element(NPSLOCAL + "ecmdCreateUser").Value;
-                            if (!string.IsNullOrEmpty(testInfoObj.Element(NPSLOCAL + "ecmdCreateDate").Value))
+                            ecmDocObj.CreatedBy = docMetaInfo.Element(NPSLOCAL + "ecmdCreateUser").Value;
+                            if (!string.IsNullOrEmpty(docMetaInfo.Element(NPSLOCAL + "ecmdCreateDate").Value))
                             {
-                                ecmDocObj.CreatedOn = Convert.ToDateTime(testInfoObj.Element(NPSLOCAL + "ecmdCreateDate").Value);
+                                ecmDocObj.CreatedOn = Convert.ToDateTime(docMetaInfo.Element(NPSLOCAL + "ecmdCreateDate").Value);
                             }
 
-                            ecmDocObj.docSysId = testInfoObj.Element(NPSLOCAL + "ecmdId").Value;
+                            ecmDocObj.docSysId = docMetaInfo.Element(NPSLOCAL + "ecmdId").Value;
                             ecmDocObj.docTypeCode = docTypeCode;
-                            ecmDocObj.fullName = testInfoObj.Element(NPSLOCAL + "ecmdFilename").Value;
-                            if (!string.IsNullOrEmpty(testInfoObj.Element(NPSLOCAL + "ecmdOraseq").Value))
+                            ecmDocObj.fullName = docMetaInfo.Element(NPSLOCAL + "ecmdFilename").Value;
+                            if (!string.IsNullOrEmpty(docMetaInfo.Element(NPSLOCAL + "ecmdOraseq").Value))
                             {
-                                ecmDocObj.id = Convert.ToInt64(testInfoObj.Element(NPSLOCAL + "ecmdOraseq").Value);
+                                ecmDocObj.id = Convert.ToInt64(docMetaInfo.Element(NPSLOCAL + "ecmdOraseq").Value);
                             }
-                            ecmDocObj.objectOraseq = testInfoObj.Element(NPSLOCAL + "ecmdOraseq").Value;
+                            ecmDocObj.objectOraseq = docMetaInfo.Element(NPSLOCAL + "ecmdOraseq").Value;
                             ecmDocObj.isRevision = true;
                             ecmDocObj.projectType = "PM";
-                            ecmDocObj.Title = testInfoObj.Element(NPSLOCAL + "ecmdTitle").Value;
+                            ecmDocObj.Title = docMetaInfo.Element(NPSLOCAL + "ecmdTitle").Value;
                             ecmDocObj.Name = ecmDocObj.Title;
                             ecmDocObj.projectID = Convert.ToInt64(projectId);
-                            ecmDocObj.revCount = testInfoObj.Element(NPSLOCAL + "ecmdRevCount").Value;
-                            ecmDocObj.revID = testInfoObj.Element(NPSLOCAL + "ecmdRevOraseq").Value;
-                            ecmDocObj.Size = testInfoObj.Element(NPSLOCAL + "ecmdSize").Value;
-                            ecmDocObj.revNo = testInfoObj.Element(NPSLOCAL + "ecmdRevNum").Value;
+                            ecmDocObj.revCount = docMetaInfo.Element(NPSLOCAL + "ecmdRevCount").Value;
+                            ecmDocObj.revID = docMetaInfo.Element(NPSLOCAL + "ecmdRevOraseq").Value;
+                            ecmDocObj.Size = docMetaInfo.Element(NPSLOCAL + "ecmdSize").Value;
+                            ecmDocObj.revNo = docMetaInfo.Element(NPSLOCAL + "ecmdRevNum").Value;
                             //CheckedOut flag
-                            string currentCheckedOutFlag = testInfoObj.Element(NPSLOCAL + "ecmdCheckOutFlag").Value;
-                            string currentCheckedOutUser = testInfoObj.Element(NPSLOCAL + "ecmdCheckOutUser").Value;
+                            string currentCheckedOutFlag = docMetaInfo.Element(NPSLOCAL + "ecmdCheckOutFlag").Value;
+                            string currentCheckedOutUser = docMetaInfo.Element(NPSLOCAL + "ecmdCheckOutUser").Value;
                             if (!string.IsNullOrEmpty(currentCheckedOutFlag) && (currentCheckedOutFlag == "1" || currentCheckedOutFlag.ToUpper() == "L"))
                             {
                                 ecmDocObj.isLocked = true;
@@ -2046,7 +2037,7 @@ namespace UtilityClass
                                 }
                             }
                             ecmDocObj.ecmMetaDataDetails = new List<ECMDocumentMetaData>();
-                            string metaDataStr = testInfoObj.Element(NPSLOCAL + "ecmdMetadata").Value;
+                            string metaDataStr = docMetaInfo.Element(NPSLOCAL + "ecmdMetadata").Value;
                             metaDataStr = "<metadata>" + metaDataStr + "</metadata>";
                             metaDataStr = UtilityFunctions.EscapeXmlTagValues(metaDataStr, new string[] { "TITLE", "TYPE", "VALUE", "COLUMN" });
                             ECMDocument.extractMetaData(ecmDocObj.ecmMetaDataDetails, metaDataStr);
@@ -2086,12 +2077,12 @@ namespace UtilityClass
                 string methodName = "getEcmRevisions";
                 string URL = GetURL(methodName, args);
                 Log.WriteLog("DMRepoDAL", "GetECMRevisionList", "Request_URL(GET) : " + URL.Split('?')[0], LogType.MESSAGE);
-                XElement doc2 = XElement.Load(URL);
-                if (doc2 != null)
+                XElement revisionsXml = XElement.Load(URL);
+                if (revisionsXml != null)
                 {
-                    XNamespace NPSLOCAL = doc2.GetDefaultNamespace();
+                    XNamespace NPSLOCAL = revisionsXml.GetDefaultNamespace();
                     string response = "";
-                    var responseXml = doc2.Elements().Select(
+                    var responseXml = revisionsXml.Elements().Select(
                               type => new
                               {
                                   ID = (string)type.Element(NPSLOCAL + "ecmdOraseq"),

@@ -78,25 +78,25 @@ namespace UtilityClass
 
                 // The close button in the header also closes the dialog. Its size uses the same
                 // whole-number DPI factor.
-                var btn4 = new ToolButton();
-                btn4.BackColor = Color.FromArgb(86, 157, 215);
-                btn4.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-                btn4.BackgroundImageLayout = ImageLayout.Stretch;
-                btn4.ImageAlign = ContentAlignment.TopCenter;
-                btn4.BackgroundImage = Resource.closeTransparent;
+                var btnClose = new ToolButton();
+                btnClose.BackColor = Color.FromArgb(86, 157, 215);
+                btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+                btnClose.BackgroundImageLayout = ImageLayout.Stretch;
+                btnClose.ImageAlign = ContentAlignment.TopCenter;
+                btnClose.BackgroundImage = Resource.closeTransparent;
                 if (_dpi > 96) 
                 {
-                    btn4.Size = new Size(15 * factor, 15 * factor);
+                    btnClose.Size = new Size(15 * factor, 15 * factor);
                 }
                 else
                 {
-                    btn4.Size = new Size(15, 15);
+                    btnClose.Size = new Size(15, 15);
                 }
-                btn4.TabIndex = 1;
-                btn4.Click += btn4_Click;
+                btnClose.TabIndex = 1;
+                btnClose.Click += btnClose_Click;
 
-                panel.Controls.AddRange(new Control[] { btn4, label });
-                btn4.Location = new Point(panel.Right - btn4.Width - 1, 1);
+                panel.Controls.AddRange(new Control[] { btnClose, label });
+                btnClose.Location = new Point(panel.Right - btnClose.Width - 1, 1);
                 label.Location = new Point(Convert.ToInt32(panel.Width / 2) - Convert.ToInt32(label.Width / 2), 1);
                 // The header height follows the label's bottom edge, so a change of font resizes
                 // the header strip.
@@ -133,7 +133,7 @@ namespace UtilityClass
                     var size = TextRenderer.MeasureText(gr, btnShowErrorDetails.Text, btnShowErrorDetails.Font);
                     btnShowErrorDetails.Size = new Size(size.Width + 2, size.Height);
                 }
-                btnShowErrorDetails.Click += btn1_Click;
+                btnShowErrorDetails.Click += btnShowErrorDetails_Click;
 
                 btnShowLogs = new LinkLabel();
                 btnShowLogs.Text = "SylaRo Logs";
@@ -142,7 +142,7 @@ namespace UtilityClass
                     var size = TextRenderer.MeasureText(gr, btnShowLogs.Text, btnShowLogs.Font);
                     btnShowLogs.Size = new Size(size.Width + 2, size.Height);
                 }
-                btnShowLogs.Click += btn3_Click;
+                btnShowLogs.Click += btnShowLogs_Click;
 
 
                 // Both links sit on one row, 40 pixels below the bottom of the icon.
@@ -178,7 +178,7 @@ namespace UtilityClass
                 frm.AcceptButton = btnOK;
                 frm.Height = midPanel.Bottom + 5;
   
-                btnOK.Click += btn2_Click;
+                btnOK.Click += btnOK_Click;
                 // Clicking OK returns DialogResult.OK. Closing through the header button closes
                 // the modal form without that result.
                 btnOK.DialogResult = DialogResult.OK;
@@ -186,7 +186,7 @@ namespace UtilityClass
                 // never blank.
                 if (string.IsNullOrEmpty(details))
                     details = "Currently no details available. Please contact server administrator.";
-                // The details text is kept here because btn1_Click builds the details box only
+                // The details text is kept here because btnShowErrorDetails_Click builds the details box only
                 // when the link is clicked.
                 detailsStore = details;
                 frm.StartPosition = FormStartPosition.CenterScreen;
@@ -235,10 +235,10 @@ namespace UtilityClass
 
         /// <summary>
         /// The same "View Details" link toggles the panel. This handler detaches itself and
-        /// attaches btn1_ReClick. If the detach were skipped, both handlers would run on the next
+        /// attaches btnHideErrorDetails_Click. If the detach were skipped, both handlers would run on the next
         /// click.
         /// </summary>
-        static void btn1_Click(object sender, EventArgs e)
+        static void btnShowErrorDetails_Click(object sender, EventArgs e)
         {
             try
             {
@@ -263,16 +263,16 @@ namespace UtilityClass
                 frm.Height = midPanel.Bottom + 5;
 
                 lbl.Text = "Hide Details";
-                lbl.Click -= btn1_Click;
-                lbl.Click += btn1_ReClick;
+                lbl.Click -= btnShowErrorDetails_Click;
+                lbl.Click += btnHideErrorDetails_Click;
             }
             catch (Exception ex)
             {
-                Log.WriteLog("ErrorBox", "btn1_Click", ex.Message, LogType.EXCEPTION);
+                Log.WriteLog("ErrorBox", "btnShowErrorDetails_Click", ex.Message, LogType.EXCEPTION);
             }
         }
 
-        static void btn2_Click(object sender, EventArgs e)
+        static void btnOK_Click(object sender, EventArgs e)
         {
             try
             {
@@ -280,15 +280,15 @@ namespace UtilityClass
             }
             catch (Exception ex)
             {
-                Log.WriteLog("ErrorBox", "btn2_Click", ex.Message, LogType.EXCEPTION);
+                Log.WriteLog("ErrorBox", "btnOK_Click", ex.Message, LogType.EXCEPTION);
             }
         }
 
         /// <summary>
-        /// This reverses btn1_Click. It removes the text box and restores the collapsed layout. A
+        /// This reverses btnShowErrorDetails_Click. It removes the text box and restores the collapsed layout. A
         /// new text box is created on every expand.
         /// </summary>
-        static void btn1_ReClick(object sender, EventArgs e)
+        static void btnHideErrorDetails_Click(object sender, EventArgs e)
         {
             try
             {
@@ -296,8 +296,8 @@ namespace UtilityClass
                 txt.Dispose();
                 var lbl = (LinkLabel)sender;
                 lbl.Text = "View Details";
-                lbl.Click -= btn1_ReClick;
-                lbl.Click += btn1_Click;
+                lbl.Click -= btnHideErrorDetails_Click;
+                lbl.Click += btnShowErrorDetails_Click;
 
                 // This restores OK just under the link row and shrinks the panel and the form
                 // back.
@@ -307,11 +307,11 @@ namespace UtilityClass
             }
             catch (Exception ex)
             {
-                Log.WriteLog("ErrorBox", "btn1_ReClick", ex.Message, LogType.EXCEPTION);
+                Log.WriteLog("ErrorBox", "btnHideErrorDetails_Click", ex.Message, LogType.EXCEPTION);
             }
         }
 
-        static void btn3_Click(object sender, EventArgs e)
+        static void btnShowLogs_Click(object sender, EventArgs e)
         {
             try
             {
@@ -321,10 +321,10 @@ namespace UtilityClass
             }
             catch (Exception ex)
             {
-                Log.WriteLog("ErrorBox", "btn3_Click", ex.Message, LogType.EXCEPTION);
+                Log.WriteLog("ErrorBox", "btnShowLogs_Click", ex.Message, LogType.EXCEPTION);
             }
         }
-        static void btn4_Click(object sender, EventArgs e)
+        static void btnClose_Click(object sender, EventArgs e)
         {
             try
             {
@@ -332,7 +332,7 @@ namespace UtilityClass
             }
             catch (Exception ex)
             {
-                Log.WriteLog("ErrorBox", "btn4_Click", ex.Message, LogType.EXCEPTION);
+                Log.WriteLog("ErrorBox", "btnClose_Click", ex.Message, LogType.EXCEPTION);
             }
         }
         /// <summary>
@@ -401,25 +401,25 @@ namespace UtilityClass
                 label.ForeColor = Color.White;
                 label.Anchor = AnchorStyles.Top;
 
-                var btn4 = new ToolButton();
-                btn4.BackColor = Color.FromArgb(86, 157, 215);
-                btn4.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-                btn4.BackgroundImageLayout = ImageLayout.Stretch;
-                btn4.ImageAlign = ContentAlignment.TopCenter;
-                btn4.BackgroundImage = Resource.closeTransparent;
+                var btnClose = new ToolButton();
+                btnClose.BackColor = Color.FromArgb(86, 157, 215);
+                btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+                btnClose.BackgroundImageLayout = ImageLayout.Stretch;
+                btnClose.ImageAlign = ContentAlignment.TopCenter;
+                btnClose.BackgroundImage = Resource.closeTransparent;
                 if (_dpi > 96)
                 {
-                    btn4.Size = new Size(15 * factor, 15 * factor);
+                    btnClose.Size = new Size(15 * factor, 15 * factor);
                 }
                 else
                 {
-                    btn4.Size = new Size(15, 15);
+                    btnClose.Size = new Size(15, 15);
                 }
-                btn4.TabIndex = 1;
-                btn4.Click += btn4_Click;
+                btnClose.TabIndex = 1;
+                btnClose.Click += btnClose_Click;
 
-                panel.Controls.AddRange(new Control[] { btn4, label });
-                btn4.Location = new Point(panel.Right - btn4.Width - 1, 1);
+                panel.Controls.AddRange(new Control[] { btnClose, label });
+                btnClose.Location = new Point(panel.Right - btnClose.Width - 1, 1);
                 label.Location = new Point(Convert.ToInt32(panel.Width / 2) - Convert.ToInt32(label.Width / 2), 1);
                 panel.Height = label.Bottom + 1;
                 frm.Controls.Add(panel);
@@ -472,7 +472,7 @@ namespace UtilityClass
                 frm.AcceptButton = btnOK;
                 frm.Height = midPanel.Bottom + 5;
 
-                btnOK.Click += btn2_Click;
+                btnOK.Click += btnOK_Click;
                 btnOK.DialogResult = DialogResult.OK;
                
                 frm.StartPosition = FormStartPosition.CenterScreen;

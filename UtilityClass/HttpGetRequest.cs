@@ -41,7 +41,7 @@ namespace UtilityClass
         /// Created unsignalled; each call resets it before starting the request and the callback
         /// sets it in its finally block, so WaitOne returns on both success and failure.
         /// </summary>
-        private ManualResetEvent mreAsyncHttpWebrequset = new ManualResetEvent(false);
+        private ManualResetEvent mreAsyncHttpWebRequest = new ManualResetEvent(false);
         private bool success = true;
         private string errorMessage = "";
         private long size = -1;
@@ -72,12 +72,12 @@ namespace UtilityClass
                 // this one fails.
                 response = null;
                 success = false;
-                mreAsyncHttpWebrequset.Reset();               
+                mreAsyncHttpWebRequest.Reset();               
                 // The lambda chooses the single-argument callback, which only stores the response;
                 // the body is read here on the calling thread after the wait.
                 webRequest.BeginGetResponse(obj => GetResponseCallback(obj), webRequest);                
                 // No timeout: if the callback never runs, this blocks indefinitely.
-                mreAsyncHttpWebrequset.WaitOne();
+                mreAsyncHttpWebRequest.WaitOne();
                 if (success)
                 {
                     // The stored response is disposed after reading, so it cannot be reused by a
@@ -126,11 +126,11 @@ namespace UtilityClass
                 errorMessage = "";
                 HttpWebRequest webRequest = WebRequest.Create(url) as HttpWebRequest;
                 webRequest.Method = "GET";
-                mreAsyncHttpWebrequset.Reset();
+                mreAsyncHttpWebRequest.Reset();
                 // The two-argument callback does the whole download on the callback thread; this
                 // thread only waits for it to finish.
                 webRequest.BeginGetResponse(obj => GetResponseCallback(obj, destinationPath), webRequest);                
-                mreAsyncHttpWebrequset.WaitOne();
+                mreAsyncHttpWebRequest.WaitOne();
                 if (success)
                 {
                     operationSuccesfull = true;
@@ -211,7 +211,7 @@ namespace UtilityClass
             finally 
             {
                 // Must run on every path, or the waiting DownloadFile call never returns.
-                mreAsyncHttpWebrequset.Set();
+                mreAsyncHttpWebRequest.Set();
             }
         }
 
@@ -240,7 +240,7 @@ namespace UtilityClass
             finally
             {
                 // Must run on every path, or the waiting Execute call never returns.
-                mreAsyncHttpWebrequset.Set();
+                mreAsyncHttpWebRequest.Set();
             }
         }
         

@@ -34,7 +34,7 @@ namespace UtilityClass
                 }
                 if (Directory.Exists(str) == false)
                 {
-                    var dir = Directory.CreateDirectory(str);
+                    Directory.CreateDirectory(str);
                 }
                 // The file is named after the log type, for example "EXCEPTION.txt".
                 str = str + "\\" + "" + objLogType + ".txt";
@@ -111,11 +111,11 @@ namespace UtilityClass
         }
 
         //Writing log based on true/False
-        public static void Write(bool var, string fileName, string functionName, string sLogMessage, LogType logType)
+        public static void Write(bool writeLog, string fileName, string functionName, string sLogMessage, LogType logType)
         {
             // Logs only when the flag is true, so callers can switch logging on or off with a
             // single value.
-            if (var)
+            if (writeLog)
             {
                 Log.WriteLog(fileName, functionName, sLogMessage, logType);
             }
