@@ -101,7 +101,7 @@ namespace PelnoRen
         //价税合计
         public const string FPJSHJFIELDNAME = "价税合计";
         //特殊票种
-        public const string FPTSPTFIELDNAME = "特殊票种";
+        public const string FPTSPZFIELDNAME = "特殊票种";
         //函数功能：初始化发票字段处理状标识
         public static void InitFPFieldState()
         {

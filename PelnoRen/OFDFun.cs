@@ -127,7 +127,7 @@ namespace PelnoRen
         public bool GetOFDXmlFileData(string xmlFilePath, ref ReturnData outReturnData, ref string outMsg)
         {
             string strOFDXmlData = string.Empty; //读取xml内数据
-            string strDeltaX = string.Empty;
+            string strPartyInfo = string.Empty;
             string strFieldData = string.Empty;
             string strFPLX = string.Empty;
             string strTSPZ = string.Empty;
@@ -203,17 +203,17 @@ namespace PelnoRen
                             //销方地址电话
                             else if (node2.Name == "fp:SellerAddrTel")
                             {
-                                strDeltaX = CommonFun.GetOFDFormat(node2.InnerText);
-                                fPKJData.XSF_DZ = CommonFun.GetDZDataFormat(strDeltaX);
-                                fPKJData.XSF_DH = CommonFun.GetDHDataFormat(strDeltaX);
+                                strPartyInfo = CommonFun.GetOFDFormat(node2.InnerText);
+                                fPKJData.XSF_DZ = CommonFun.GetDZDataFormat(strPartyInfo);
+                                fPKJData.XSF_DH = CommonFun.GetDHDataFormat(strPartyInfo);
                                 CommonFun.WriteLog("销方地址电话", true);
                             }
                             //销方银行账号
                             else if (node2.Name == "fp:SellerFinancialAccount")
                             {
-                                strDeltaX = CommonFun.GetOFDFormat(node2.InnerText);
-                                fPKJData.XSF_YH = CommonFun.GetYHDataFormat(strDeltaX);
-                                fPKJData.XSF_ZH = CommonFun.GetZHDataFormat(strDeltaX);
+                                strPartyInfo = CommonFun.GetOFDFormat(node2.InnerText);
+                                fPKJData.XSF_YH = CommonFun.GetYHDataFormat(strPartyInfo);
+                                fPKJData.XSF_ZH = CommonFun.GetZHDataFormat(strPartyInfo);
                                 CommonFun.WriteLog("销方银行账号", true);
                             }
                         }
@@ -240,17 +240,17 @@ namespace PelnoRen
                             //购方地址电话
                             else if (node2.Name == "fp:BuyerAddrTel")
                             {
-                                strDeltaX = CommonFun.GetOFDFormat(node2.InnerText);
-                                fPKJData.GMF_DZ = CommonFun.GetDZDataFormat(strDeltaX);
-                                fPKJData.GMF_DH = CommonFun.GetDHDataFormat(strDeltaX);
+                                strPartyInfo = CommonFun.GetOFDFormat(node2.InnerText);
+                                fPKJData.GMF_DZ = CommonFun.GetDZDataFormat(strPartyInfo);
+                                fPKJData.GMF_DH = CommonFun.GetDHDataFormat(strPartyInfo);
                                 CommonFun.WriteLog("购方地址电话", true);
                             }
                             //购方银行账号
                             else if (node2.Name == "fp:BuyerFinancialAccount")
                             {
-                                strDeltaX = CommonFun.GetOFDFormat(node2.InnerText);
-                                fPKJData.GMF_YH = CommonFun.GetYHDataFormat(strDeltaX);
-                                fPKJData.GMF_ZH = CommonFun.GetZHDataFormat(strDeltaX);
+                                strPartyInfo = CommonFun.GetOFDFormat(node2.InnerText);
+                                fPKJData.GMF_YH = CommonFun.GetYHDataFormat(strPartyInfo);
+                                fPKJData.GMF_ZH = CommonFun.GetZHDataFormat(strPartyInfo);
                                 CommonFun.WriteLog("购方银行账号", true);
                             }
                         }
@@ -446,11 +446,8 @@ namespace PelnoRen
                     }
 
                 }
-                xmlFPKJ.FPT = new XmlFPData();
                 xmlFPKJ.FPT = fPKJData;
-                xmlFPKJ.MXXXS = new XmlMX();
                 xmlFPKJ.MXXXS = xmlMX;
-                xmlFP.FPKJ = new XmlFPFPKJ();
                 xmlFP.FPKJ = xmlFPKJ;
                 strMsg = XmlSerializeUtil.Serializer(xmlFP.GetType(), xmlFP);
                 if (string.IsNullOrEmpty(strMsg))
@@ -672,11 +669,8 @@ namespace PelnoRen
                     xmlmxData.FLJC = CommonFun.GetFLJCDataFormat(xmlmxData.SPMC);
                     xmlMX.MXXX[i] = xmlmxData;
                 }
-                xmlFPKJ.FPT = new XmlFPData();
                 xmlFPKJ.FPT = fPKJData;
-                xmlFPKJ.MXXXS = new XmlMX();
                 xmlFPKJ.MXXXS = xmlMX;
-                xmlFP.FPKJ = new XmlFPFPKJ();
                 xmlFP.FPKJ = xmlFPKJ;
                 strMsg = XmlSerializeUtil.Serializer(xmlFP.GetType(), xmlFP);
                 if (string.IsNullOrEmpty(strMsg))

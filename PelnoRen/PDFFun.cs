@@ -3098,22 +3098,22 @@ namespace PelnoRen
             }
             else if (fieldData.Contains("密") && fieldData.Contains("码") && fieldData.Contains("区"))
             {
-                int pageCount = tempPDFDataList.Count;
-                float leftXx = 0f;
-                float relState = 0f;
-                for (int i = pageCount - 1; i >= 0; i--)
+                int dataCount = tempPDFDataList.Count;
+                float labelStartX = 0f;
+                float labelEndX = 0f;
+                for (int i = dataCount - 1; i >= 0; i--)
                 {                    
                     if (tempPDFDataList[i].Data.Contains("区"))
                     {
-                        relState = float.Parse(tempPDFDataList[i].XPos);
+                        labelEndX = float.Parse(tempPDFDataList[i].XPos);
                     }
                     else if (tempPDFDataList[i].Data.Contains("密"))
                     {
-                        leftXx = float.Parse(tempPDFDataList[i].XPos);
+                        labelStartX = float.Parse(tempPDFDataList[i].XPos);
                     }                    
                 }
 
-                if (leftXx - relState < -9 || leftXx - relState > 9)
+                if (labelStartX - labelEndX < -9 || labelStartX - labelEndX > 9)
                 {
                     return false;
                 }
@@ -3264,7 +3264,6 @@ namespace PelnoRen
                 odocFP.FPMW = GetFPDataFormat("FPMW", taskFP.FPMW);
                 odocFP.JYM = GetFPDataFormat("JYM", taskFP.JYM);
 
-                odocFPKJ.FPT = new XmlFPData();
                 odocFPKJ.FPT = odocFP;
 
                 if (!IsSDFPLXFlag(taskFP.FPLX))
@@ -3276,7 +3275,6 @@ namespace PelnoRen
                     GetSDMXXmlData(listMX, listQD, strKCE, ref odocFPKJ);
                 }
 
-                resultXmlFP.FPKJ = new XmlFPFPKJ();
                 resultXmlFP.FPKJ = odocFPKJ;
 
                 result = XmlSerializeUtil.Serializer(typeof(XmlFP), resultXmlFP);                
@@ -3329,7 +3327,6 @@ namespace PelnoRen
 
                     odocMX.MXXX[i] = odocMXData;
                 }
-                fpkj.MXXXS = new XmlMX();
                 fpkj.MXXXS = odocMX;
             }
 
@@ -3360,7 +3357,6 @@ namespace PelnoRen
 
                     odocQD.QDXX[i] = odocQDData;
                 }
-                fpkj.QDXXS = new XmlQD();
                 fpkj.QDXXS = odocQD;
             }
         }
@@ -3433,7 +3429,6 @@ namespace PelnoRen
                 }
             }
 
-            fpkj.MXXXS = new XmlMX();
             fpkj.MXXXS = odocMX;
         }        
 

@@ -5,12 +5,12 @@ using System.Xml;
 namespace PelnoRen
 {
     /// <summary>
-    /// 解析ofd文件
+    /// 解析xml文件
     /// </summary>
     class XMLFun
     {
         /// <summary>
-        /// 解析ofd文件数据
+        /// 解析xml文件数据
         /// </summary>
         /// <param name="filePath"></param>
         /// <param name="outReturnData"></param>
@@ -87,7 +87,7 @@ namespace PelnoRen
             int index = 0;
             try
             {
-                xmlDoc.LoadXml(CommonFun.GetFPFileData(xmlFilePath));//读ofd文件数据
+                xmlDoc.LoadXml(CommonFun.GetFPFileData(xmlFilePath));//读xml文件数据
                 // Also null when the document root is not EInvoice. The header lookups then return
                 // empty strings, but the SelectSingleNode call on root below throws.
                 XmlNode root = xmlDoc.SelectSingleNode("EInvoice");
@@ -143,7 +143,7 @@ namespace PelnoRen
                 // The deducted amount comes from the remark alone and is copied onto every line
                 // item that carries a ComTaxAm node; it is empty when the remark has no "差额征税"
                 // marker.
-                strKE = GetOFDKCE(fpData.BZ);
+                strKE = GetXmlKCE(fpData.BZ);
                 fpData.FPZT = string.Empty;//发票状态
                 strJQBH = string.Empty;
                 fpData.JQBH = strJQBH;
@@ -254,11 +254,8 @@ namespace PelnoRen
                 }
 
                 //发票数据汇总
-                xFPKJ.FPT = new XmlFPData();
                 xFPKJ.FPT = fpData;
-                xFPKJ.MXXXS = new XmlMX();
                 xFPKJ.MXXXS = fpMX;
-                xFP.FPKJ = new XmlFPFPKJ();
                 xFP.FPKJ = xFPKJ;
 
                 // Serializer swallows its own exceptions and returns an empty string, so an empty
@@ -348,11 +345,11 @@ namespace PelnoRen
             return strFPLX;
         }
         /// <summary>
-        /// 获取ofd差额
+        /// 获取xml差额
         /// </summary>
         /// <param name="strBZ"></param>
         /// <returns></returns>
-        public string GetOFDKCE(string strBZ)
+        public string GetXmlKCE(string strBZ)
         {
             string strKE = string.Empty;
             if (string.IsNullOrEmpty(strBZ))
