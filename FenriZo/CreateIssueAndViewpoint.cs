@@ -902,17 +902,17 @@ namespace FenriZo
                             {
                                 if (child.DisplayName == _strUniqueViewpointName)
                                 {
-                                    SavedViewpoint vw = (SavedViewpoint)child.CreateCopy();
+                                    SavedViewpoint viewpointCopy = (SavedViewpoint)child.CreateCopy();
                                     // The new name has the form "Descid- Title [TempPMObjId]", for
                                     // example "D12- Wall clash [345]". The success message below
                                     // repeats this same format.
-                                    vw.DisplayName = sylaroPMItem.Descid + "- " + _strTitle + " [" + sylaroPMItem.TempPMObjId + "]";
+                                    viewpointCopy.DisplayName = sylaroPMItem.Descid + "- " + _strTitle + " [" + sylaroPMItem.TempPMObjId + "]";
                                     if (!string.IsNullOrEmpty(sylaroPMItem.IssueUniqueIdentifier))
                                     {
                                         // new Guid throws on a malformed identifier; that
                                         // exception goes to the outer catch and the retry prompt,
                                         // and happens before anything is removed.
-                                        vw.Guid = new Guid(sylaroPMItem.IssueUniqueIdentifier);
+                                        viewpointCopy.Guid = new Guid(sylaroPMItem.IssueUniqueIdentifier);
                                     }
 
                                     try
@@ -934,7 +934,7 @@ namespace FenriZo
                                         // As in SaveViewpointinFolder, the copy lands last at root
                                         // level and must be moved into the folder straight away at
                                         // index Count-1.
-                                        oRootViewPoint.AddCopy(vw);
+                                        oRootViewPoint.AddCopy(viewpointCopy);
 
                                         if (Folder != null)
                                         {
@@ -950,12 +950,12 @@ namespace FenriZo
                             {
                                 if (child.DisplayName == _strUniqueViewpointName)
                                 {
-                                    SavedViewpoint vw = (SavedViewpoint)child.CreateCopy();
+                                    SavedViewpoint viewpointCopy = (SavedViewpoint)child.CreateCopy();
 
-                                    vw.DisplayName = sylaroPMItem.Descid + "- " + _strTitle + " [" + sylaroPMItem.TempPMObjId + "]";
+                                    viewpointCopy.DisplayName = sylaroPMItem.Descid + "- " + _strTitle + " [" + sylaroPMItem.TempPMObjId + "]";
                                     if (!string.IsNullOrEmpty(sylaroPMItem.RFIUUID))
                                     {
-                                        vw.Guid = new Guid(sylaroPMItem.RFIUUID);
+                                        viewpointCopy.Guid = new Guid(sylaroPMItem.RFIUUID);
                                     }
 
                                     try
@@ -970,7 +970,7 @@ namespace FenriZo
 
                                     if (bIsViewpointDeleted)
                                     {
-                                        oRootViewPoint.AddCopy(vw);
+                                        oRootViewPoint.AddCopy(viewpointCopy);
 
                                         if (Folder != null)
                                         {
@@ -1388,13 +1388,13 @@ namespace FenriZo
                 System.Drawing.Bitmap img = new System.Drawing.Bitmap(PNGtempFileName);
                 Log.WriteLog("CreateIssueAndViewpoint", "ViewpointImage", "Line 5 ", LogType.Trace);
 
-                MemoryStream myMemoryStream1 = new MemoryStream();
+                MemoryStream jpegStream = new MemoryStream();
                 Log.WriteLog("CreateIssueAndViewpoint", "ViewpointImage", "Line 6 ", LogType.Trace);
 
-                img.Save(myMemoryStream1, System.Drawing.Imaging.ImageFormat.Jpeg);
+                img.Save(jpegStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                 Log.WriteLog("CreateIssueAndViewpoint", "ViewpointImage", "Viewpoint Snapshot Saved ", LogType.Trace);
 
-                myMemoryStream1.Close();
+                jpegStream.Close();
                 Log.WriteLog("CreateIssueAndViewpoint", "ViewpointImage", "Image Stream Closed", LogType.Trace);
                 _bViewpointSnapshotSaved = true;
             }

@@ -290,14 +290,14 @@ namespace FenriZo
         {
             try
             {
-                String errMessage = "";
-                String projectName = "";
-                String docType = "";
+                String result = "";
+                String errType = "";
+                String errMsg = "";
                 String jspURL = "";
 
                 jspURL = m_objDAL.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, ConfigurationHandler.DOCTYPE_BIM,
-                                                        m_ecmDoc.objectOraseq, out errMessage, out projectName, out docType);
-                // Called even when errMessage is set, with whatever URL came back.
+                                                        m_ecmDoc.objectOraseq, out result, out errType, out errMsg);
+                // Called whatever the result, with whatever URL came back.
                 SylaRoNavisworksPlugin.DisplayPMItemInBrowser(jspURL);
             }
             catch (Exception ex)

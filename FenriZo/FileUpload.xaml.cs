@@ -72,10 +72,10 @@ namespace FenriZo
 
 
 
-                System.Windows.Forms.OpenFileDialog openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
-                if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
+                if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    string f = openFileDialog1.FileName;
+                    string f = openFileDialog.FileName;
                     if (!string.IsNullOrEmpty(f))
                     {
                         FileUpload_UC fu = new FileUpload_UC(f, proj);

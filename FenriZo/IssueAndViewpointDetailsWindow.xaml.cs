@@ -60,7 +60,7 @@ namespace FenriZo
         public bool _bIsEmptyResp = false;
         private Project _objProject = new Project();
         private IssueResponsibility _objIssueResponsibility = new IssueResponsibility();
-        private IssueSeverity _ojIssueSeverity = new IssueSeverity();
+        private IssueSeverity _objIssueSeverity = new IssueSeverity();
         private IssueStatus _objIssueStatus = new IssueStatus();
         private IssueType _objIssueType = new IssueType();
         #endregion
@@ -934,9 +934,6 @@ namespace FenriZo
             try
             {
                 bool _bcheckUserDetails = false;
-                IssueSeverity objSeverity_selectedIssueSeverity = lvSeverityList.SelectedItem as IssueSeverity;
-                IssueStatus objSeverity_selectedStatus = lvStatusList.SelectedItem as IssueStatus;
-                IssueType objSeverity_selectedType = lvTypeList.SelectedItem as IssueType;
                 if (_bcheckUserDetails == false)
                 {
                     System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show("Are you sure you want to cancel?", "SylaRo", System.Windows.Forms.MessageBoxButtons.YesNo);
@@ -965,9 +962,6 @@ namespace FenriZo
             bool result = false;
             try
             {
-                IssueSeverity objSeverity_selectedIssueSeverity = lvSeverityList.SelectedItem as IssueSeverity;
-                IssueStatus objSeverity_selectedStatus = lvStatusList.SelectedItem as IssueStatus;
-                IssueType objSeverity_selectedType = lvTypeList.SelectedItem as IssueType;
 
                 return result;
             }

@@ -204,9 +204,9 @@ namespace FenriZo
             {
                 string strRedirectPath = "";
                 string strPMSrc = "";
-                string strErrMsg = "";
+                string strErrType = "";
                 string strStatus = "";
-                string strRecvdDDMs = "";                
+                string strErrMsg = "";                
 
                 System.Windows.Documents.Hyperlink hypEdit = sender as System.Windows.Documents.Hyperlink;
                 IssueListItems modelObject = (IssueListItems)hypEdit.DataContext;
@@ -220,14 +220,14 @@ namespace FenriZo
                 {
                     // The item type "DMISSUE" and the stored user credentials are passed with each
                     // request.
-                    strRedirectPath = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "DMISSUE", strPMSrc, out strStatus, out strErrMsg, out strRecvdDDMs);
+                    strRedirectPath = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "DMISSUE", strPMSrc, out strStatus, out strErrType, out strErrMsg);
                 }
 
                 // If there is no temporary PM object id, no call is made and strStatus stays
                 // empty. That still counts as a failure and shows the error box.
                 if (strStatus != "success")
                 {
-                    ErrorBox.Show("SylaRo ECM", strStatus, strRecvdDDMs, System.Drawing.SystemIcons.Error);
+                    ErrorBox.Show("SylaRo ECM", strStatus, strErrMsg, System.Drawing.SystemIcons.Error);
                 }
                 else
                 {

@@ -739,11 +739,11 @@ namespace FenriZo
 
                 List<String> keywordsList = new List<String>(keywords);
 
-                foreach (var obje in treeView.Items)
+                foreach (var item in treeView.Items)
                 {
-                    TreeViewItem tvi_Child = (TreeViewItem)obje;
+                    TreeViewItem tvi_Child = (TreeViewItem)item;
 
-                    filterRecursive(tvi_Child, obje, keywordsList);
+                    filterRecursive(tvi_Child, item, keywordsList);
                 }
             }
             catch (Exception ex)
@@ -752,11 +752,11 @@ namespace FenriZo
                 throw ex;
             }
         }
-        private void filterRecursive(TreeViewItem TVI_Parent, object obje, List<String> _strKeywordsList)
+        private void filterRecursive(TreeViewItem TVI_Parent, object item, List<String> _strKeywordsList)
         {
             try
             {
-                TreeViewItem tvi = (TreeViewItem)obje;
+                TreeViewItem tvi = (TreeViewItem)item;
                 Boolean bIsFilterCriteriaMet = false;
 
                 // An item matches when any one keyword occurs in its project text or document
@@ -765,19 +765,19 @@ namespace FenriZo
                 {
                     // Exact type checks mean that a placeholder TreeViewItem never matches a
                     // non-empty search.
-                    if (obje.GetType() == typeof(ProjectTreeViewItem))
+                    if (item.GetType() == typeof(ProjectTreeViewItem))
                     {
                         //check against project text
-                        ProjectTreeViewItem docTVIAsProjectTVI = (ProjectTreeViewItem)obje;
+                        ProjectTreeViewItem docTVIAsProjectTVI = (ProjectTreeViewItem)item;
                         if (_strKeywordsList.Any(docTVIAsProjectTVI.Project.Text.ToLower().Contains))
                         {
                             bIsFilterCriteriaMet = true;
                         }
                     }
-                    else if (obje.GetType() == typeof(ECMDocumentTreeViewItem))
+                    else if (item.GetType() == typeof(ECMDocumentTreeViewItem))
                     {
                         //check against document title
-                        ECMDocumentTreeViewItem docTVIAsECMDocTVI = (ECMDocumentTreeViewItem)obje;
+                        ECMDocumentTreeViewItem docTVIAsECMDocTVI = (ECMDocumentTreeViewItem)item;
                         if (_strKeywordsList.Any(docTVIAsECMDocTVI.ECMDocument.Title.ToLower().Contains))
                         {
                             bIsFilterCriteriaMet = true;
@@ -816,17 +816,17 @@ namespace FenriZo
                     });
                 }
 
-                foreach (var ob in TVI_Parent.Items)
+                foreach (var childItem in TVI_Parent.Items)
                 {
                     try
                     {
                         // Only generated containers are visited, so children of nodes that were
                         // never expanded are not filtered.
-                        TreeViewItem tvi_Child = (TreeViewItem)TVI_Parent.ItemContainerGenerator.ContainerFromItem(ob);
+                        TreeViewItem tvi_Child = (TreeViewItem)TVI_Parent.ItemContainerGenerator.ContainerFromItem(childItem);
 
                         if (tvi_Child != null)
                         {
-                            filterRecursive(tvi_Child, ob, _strKeywordsList);
+                            filterRecursive(tvi_Child, childItem, _strKeywordsList);
                         }
                     }
                     catch (Exception ex)

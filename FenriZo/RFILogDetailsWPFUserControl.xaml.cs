@@ -198,7 +198,7 @@ namespace FenriZo
                 {
                     // BitmapImage cannot read a System.Drawing image, so the image is encoded to
                     // PNG in memory and decoded from there.
-                    var bi3 = new BitmapImage();
+                    var bitmapImage = new BitmapImage();
                     using (var mem = new MemoryStream())
                     {
                         this._modelObject.VPImage.Save(mem, System.Drawing.Imaging.ImageFormat.Png);
@@ -206,16 +206,16 @@ namespace FenriZo
                         // decoder reads nothing.
                         mem.Seek(0, SeekOrigin.Begin);
 
-                        bi3.BeginInit();
-                        bi3.StreamSource = mem;
+                        bitmapImage.BeginInit();
+                        bitmapImage.StreamSource = mem;
                         // OnLoad decodes the whole image during EndInit, so the stream can be
                         // disposed when the using block ends.
-                        bi3.CacheOption = BitmapCacheOption.OnLoad;
-                        bi3.EndInit();
+                        bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+                        bitmapImage.EndInit();
                     }
                     // Assigned only after a full decode; if encoding or decoding fails, the
                     // previous image stays and the error is logged.
-                    imgViewPoint.Source = bi3;
+                    imgViewPoint.Source = bitmapImage;
                 }
                 catch (Exception ex)
                 {
@@ -274,7 +274,7 @@ namespace FenriZo
             {
                 String strPMURL = "";
                 string strPMItemObjId = "";
-                string responseXML = "", responseStatus = "", responseMessage = "";
+                string result = "", errType = "", errMsg = "";
                 Hyperlink objHyperlink = sender as Hyperlink;
                 RFIListItems objRFIListItems = (RFIListItems)objHyperlink.DataContext; ;
                 if (objRFIListItems != null)
@@ -282,18 +282,17 @@ namespace FenriZo
                     strPMItemObjId = objRFIListItems.pmItem.TempPMObjId;
                 }
 
-                // With no object id the service is never called, responseXML stays empty, and the
+                // With no object id the service is never called, result stays empty, and the
                 // error box is shown with empty text.
                 if (!string.IsNullOrEmpty(strPMItemObjId))
                 {
-                    strPMURL = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "PMRFI", strPMItemObjId, out responseXML, out responseStatus, out responseMessage);
+                    strPMURL = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "PMRFI", strPMItemObjId, out result, out errType, out errMsg);
                 }
 
-                // Success is read from responseXML, not responseStatus; any other value, including
-                // an empty one, shows the error box.
-                if (responseXML != "success")
+                // Any result other than success, including an empty one, shows the error box.
+                if (result != "success")
                 {
-                    ErrorBox.Show("SylaRo ECM", responseXML, responseMessage, System.Drawing.SystemIcons.Error);
+                    ErrorBox.Show("SylaRo ECM", result, errMsg, System.Drawing.SystemIcons.Error);
                 }
                 else
                 {

@@ -645,8 +645,8 @@ namespace FenriZo
         private static bool MatchString(string str, string regexstr)
         {
             str = str.Trim();
-            System.Text.RegularExpressions.Regex myreg = new System.Text.RegularExpressions.Regex(regexstr);
-            return myreg.IsMatch(str);
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(regexstr);
+            return regex.IsMatch(str);
         }
 
         #endregion

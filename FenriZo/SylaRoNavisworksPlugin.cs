@@ -544,7 +544,7 @@ namespace FenriZo
                     }
                     else
                     {
-                        ShowPMItemInBroswer(currentSelectedViewpoint);
+                        ShowPMItemInBrowser(currentSelectedViewpoint);
                     }
                 }
                 else
@@ -564,15 +564,15 @@ namespace FenriZo
         /// Open Selected PMItem in Browser
         /// </summary>
         /// <param name="currentSelectedViewpoint"></param>
-        public void ShowPMItemInBroswer(SavedItem currentSelectedViewpoint)
+        public void ShowPMItemInBrowser(SavedItem currentSelectedViewpoint)
         {
             try
             {
-                string dbid = "";
-                string AuthenticateFlag = "";
-                string strNewUrl = "";
+                string errType = "";
+                string result = "";
+                string errMsg = "";
                 string strurl = "";
-                string os = "PMItem Web:";
+                string objectType = "PMItem Web:";
                 string syspkLongHash = string.Empty;
 
                 GroupItem parentGroup = currentSelectedViewpoint.Parent;
@@ -599,11 +599,11 @@ namespace FenriZo
                 // RFI; a viewpoint in any other folder is refused.
                 if (strParentGroupName == UtilityClass.PMItem.SylaRo_ISSUES_FOLDERNAME)
                 {
-                    os = UtilityClass.PMItem.ISSUE_NAVIGATE_PART1;
+                    objectType = UtilityClass.PMItem.ISSUE_NAVIGATE_PART1;
                 }
                 else if (strParentGroupName == UtilityClass.PMItem.SylaRo_RFIS_FOLDERNAME)
                 {
-                    os = UtilityClass.PMItem.RFI_NAVIGATE_PART1;
+                    objectType = UtilityClass.PMItem.RFI_NAVIGATE_PART1;
                 }
                 else
                 {
@@ -611,16 +611,16 @@ namespace FenriZo
                     return;
                 }
 
-                // With no hash the server is not called, so AuthenticateFlag stays empty and the
+                // With no hash the server is not called, so result stays empty and the
                 // error box is shown with that empty text.
-                if (!string.IsNullOrEmpty(os) && !string.IsNullOrEmpty(syspkLongHash))
+                if (!string.IsNullOrEmpty(objectType) && !string.IsNullOrEmpty(syspkLongHash))
                 {
-                     strurl = dal.GetPMItemJSPURL(UtilityClass.ConfigurationHandler.userName, UtilityClass.ConfigurationHandler.password, os, syspkLongHash, out AuthenticateFlag, out dbid, out strNewUrl);
+                     strurl = dal.GetPMItemJSPURL(UtilityClass.ConfigurationHandler.userName, UtilityClass.ConfigurationHandler.password, objectType, syspkLongHash, out result, out errType, out errMsg);
                 }
 
-                if (AuthenticateFlag != "success")
+                if (result != "success")
                 {
-                    UtilityClass.ErrorBox.Show(UtilityClass.ConfigurationHandler.SylaRo_ECM, AuthenticateFlag, strNewUrl, SystemIcons.Error);
+                    UtilityClass.ErrorBox.Show(UtilityClass.ConfigurationHandler.SylaRo_ECM, result, errMsg, SystemIcons.Error);
                     return;
                 }
                 else
@@ -631,7 +631,7 @@ namespace FenriZo
             }
             catch (Exception exp)
             {
-                UtilityClass.Log.WriteLog("SylaRoNavisworksPlugin", "ShowPMItemInBroswer", exp.Message, UtilityClass.LogType.Error);
+                UtilityClass.Log.WriteLog("SylaRoNavisworksPlugin", "ShowPMItemInBrowser", exp.Message, UtilityClass.LogType.Error);
             }
         }
 
@@ -682,19 +682,19 @@ namespace FenriZo
                             switch (sBrowser)
                             {
                                 case SelectedBrowser.IE:
-                                    System.Diagnostics.Process detailAddInProcess1 = System.Diagnostics.Process.Start("iexplore.exe", objUrl);
+                                    System.Diagnostics.Process.Start("iexplore.exe", objUrl);
                                     break;
                                 case SelectedBrowser.ChromeHTML:
-                                    System.Diagnostics.Process detailAddInProcess2 = System.Diagnostics.Process.Start("chrome.exe", objUrl);
+                                    System.Diagnostics.Process.Start("chrome.exe", objUrl);
                                     break;
                                 case SelectedBrowser.FirefoxURL:
-                                    System.Diagnostics.Process detailAddInProcess3 = System.Diagnostics.Process.Start("firefox.exe", objUrl);
+                                    System.Diagnostics.Process.Start("firefox.exe", objUrl);
                                     break;
                                 case SelectedBrowser.MicrosoftEdge:
-                                    System.Diagnostics.Process detailAddInProcess4 = System.Diagnostics.Process.Start(@"shell:Appsfolder\Microsoft.MicrosoftEdge_8wekyb3d8bbwe!MicrosoftEdge", objUrl);
+                                    System.Diagnostics.Process.Start(@"shell:Appsfolder\Microsoft.MicrosoftEdge_8wekyb3d8bbwe!MicrosoftEdge", objUrl);
                                     break;
                                 default:
-                                    System.Diagnostics.Process detailAddInProcess5 = System.Diagnostics.Process.Start("iexplore.exe", objUrl);          //open with default IE
+                                    System.Diagnostics.Process.Start("iexplore.exe", objUrl);          //open with default IE
                                     break;
                             }
                         }
@@ -716,11 +716,11 @@ namespace FenriZo
                                     webServerPath = webServerPath.Substring(0, webServerPath.LastIndexOf(".exe", StringComparison.InvariantCultureIgnoreCase) + 4);
                                 }
 
-                                System.Diagnostics.Process detailAddInProcess = System.Diagnostics.Process.Start(webServerPath, objUrl);
+                                System.Diagnostics.Process.Start(webServerPath, objUrl);
                             }
                             else
                             {
-                                System.Diagnostics.Process detailAddInProcess = System.Diagnostics.Process.Start("iexplore.exe", objUrl);      // Just let windows have a go at it.
+                                System.Diagnostics.Process.Start("iexplore.exe", objUrl);      // Just let windows have a go at it.
                             }
                         }
                     }
