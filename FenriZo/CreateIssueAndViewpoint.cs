@@ -619,7 +619,7 @@ namespace FenriZo
                         string responseFromUploadingAttachment = string.Empty;
                         string filename = string.Empty;
                         string defaultFolderID = dal.GetProjectDefaultFolder(ConfigurationHandler.userName, ConfigurationHandler.password,
-                                                                            _selectedProject.ID.ToString(), "DMISSUE",
+                                                                            _selectedProject.ID.ToString(), ConfigurationHandler.ISSUE_OBJECT_CODE,
                                                                             out result, out errType, out errmsg);
                         // A failed folder lookup is only reported, not treated as fatal. The
                         // empty-folder check below is what actually prevents the upload.
@@ -665,7 +665,7 @@ namespace FenriZo
                             
                             if (!string.IsNullOrEmpty(filename))
                             {
-                                this.UploadFileToSelectedDocType(latestFilePath, ConfigurationHandler.userName, ConfigurationHandler.password, sylaroPMItem.TempPMObjId, "DMISSUE", _selectedProject.ID, filename, defaultFolderID, dal.issueUUID, out responseFromUploadingAttachment);
+                                this.UploadFileToSelectedDocType(latestFilePath, ConfigurationHandler.userName, ConfigurationHandler.password, sylaroPMItem.TempPMObjId, ConfigurationHandler.ISSUE_OBJECT_CODE, _selectedProject.ID, filename, defaultFolderID, dal.issueUUID, out responseFromUploadingAttachment);
                             }
 
                             //Delete compressed file
@@ -1112,7 +1112,7 @@ namespace FenriZo
                         string responseFromUploadingAttachment;
                         string filename = string.Empty;
                         string defaultFolderID = dal.GetProjectDefaultFolder(ConfigurationHandler.userName, ConfigurationHandler.password,
-                                                                            _selectedProject.ID.ToString(), "PMRFI",
+                                                                            _selectedProject.ID.ToString(), ConfigurationHandler.RFI_OBJECT_CODE,
                                                                             out result, out errType, out errmsg);
                         if (result != "success")
                         {
@@ -1146,7 +1146,7 @@ namespace FenriZo
 
                             if (!string.IsNullOrEmpty(filename))
                             {
-                                this.UploadFileToSelectedDocType(latestFilePath, ConfigurationHandler.userName, ConfigurationHandler.password, sylaroPMItem.TempPMObjId, "PMRFI", _selectedProject.ID, filename, defaultFolderID, dal.RFIUUID, out responseFromUploadingAttachment);
+                                this.UploadFileToSelectedDocType(latestFilePath, ConfigurationHandler.userName, ConfigurationHandler.password, sylaroPMItem.TempPMObjId, ConfigurationHandler.RFI_OBJECT_CODE, _selectedProject.ID, filename, defaultFolderID, dal.RFIUUID, out responseFromUploadingAttachment);
                             }
 
                             //Delete compressed file

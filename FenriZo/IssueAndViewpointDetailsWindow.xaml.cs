@@ -819,7 +819,7 @@ namespace FenriZo
 
                 string resultIssueResp, errCodeIssueResp, errMsgIssueResp;
                 DMRepoDAL objDmRepoDalIssueResp = new DMRepoDAL();
-                List<IssueResponsibility> _issueRespList = objDmRepoDalIssueResp.GetResponsibilityforIssue(ConfigurationHandler.userName, ConfigurationHandler.password, ProjectId, "DMISSUE", out resultIssueResp, out errCodeIssueResp, out errMsgIssueResp);
+                List<IssueResponsibility> _issueRespList = objDmRepoDalIssueResp.GetResponsibilityforIssue(ConfigurationHandler.userName, ConfigurationHandler.password, ProjectId, ConfigurationHandler.ISSUE_OBJECT_CODE, out resultIssueResp, out errCodeIssueResp, out errMsgIssueResp);
                 // ErrorBox is shown from the worker thread here, and the list is cleared on the UI
                 // thread, so a failed fetch leaves no stale contacts from another project.
                 if (resultIssueResp != "success")

@@ -220,7 +220,7 @@ namespace FenriZo
                 {
                     // The item type "DMISSUE" and the stored user credentials are passed with each
                     // request.
-                    strRedirectPath = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "DMISSUE", strPMSrc, out strStatus, out strErrType, out strErrMsg);
+                    strRedirectPath = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, ConfigurationHandler.ISSUE_OBJECT_CODE, strPMSrc, out strStatus, out strErrType, out strErrMsg);
                 }
 
                 // If there is no temporary PM object id, no call is made and strStatus stays

@@ -286,7 +286,7 @@ namespace FenriZo
                 // error box is shown with empty text.
                 if (!string.IsNullOrEmpty(strPMItemObjId))
                 {
-                    strPMURL = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, "PMRFI", strPMItemObjId, out result, out errType, out errMsg);
+                    strPMURL = dal.GetPMItemJSPURL(ConfigurationHandler.userName, ConfigurationHandler.password, ConfigurationHandler.RFI_OBJECT_CODE, strPMItemObjId, out result, out errType, out errMsg);
                 }
 
                 // Any result other than success, including an empty one, shows the error box.
