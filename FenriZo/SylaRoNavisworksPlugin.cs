@@ -99,7 +99,7 @@ namespace FenriZo
                 + @"ConfigFiles\SylaRo Plugin Navisworks\" + "FenriZo" + ".dll.config");
 
             //read install directory from registry
-            string _installDirectory = UtilityClass.ConfigurationHandler.ReadFromRegistry(@"Software\SylaRo Navsiworks", "Description");
+            string _installDirectory = UtilityClass.ConfigurationHandler.ReadFromRegistry(UtilityClass.ConfigurationHandler.ADDIN_REGISTRY_ENTRY, "Description");
 
             // The config and its dll are copied only on first run, so a later install never
             // overwrites edits the user has already made to the local copy.
