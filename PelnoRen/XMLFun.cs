@@ -304,7 +304,7 @@ namespace PelnoRen
             XmlNode childRoot = rootNode.SelectSingleNode(fieldName);
             if (childRoot == null)
             {
-                return string.Empty; ;
+                return string.Empty;
             }
             strData = childRoot.InnerText;
             if (string.IsNullOrEmpty(strData))
