@@ -199,7 +199,7 @@ namespace FenriZo
                 ReleaseCapture();
                 // Releasing mouse capture and sending a caption-hit non-client button-down message
                 // lets Windows start a native window drag from this panel.
-                SendMessage(new WindowInteropHelper(this).Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0); ;
+                SendMessage(new WindowInteropHelper(this).Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
             }
             catch (Exception ex)
             {

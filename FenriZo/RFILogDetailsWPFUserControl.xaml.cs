@@ -234,7 +234,7 @@ namespace FenriZo
 
                 // The hyperlink inherits the control's DataContext, so this is the same
                 // RFIListItems passed to the constructor.
-                RFIListItems objRFIListItems = (RFIListItems)objHyperlink.DataContext; ;
+                RFIListItems objRFIListItems = (RFIListItems)objHyperlink.DataContext;
 
                 // Guid.Parse throws on a null or malformed RFIUUID; the outer catch logs that case
                 // and no message is shown.
@@ -258,7 +258,7 @@ namespace FenriZo
                 }
                 else
                 {
-                    ErrorBox.ShowError("SylaRo", "No Viewpoint Found.", System.Drawing.SystemIcons.Error); ;
+                    ErrorBox.ShowError("SylaRo", "No Viewpoint Found.", System.Drawing.SystemIcons.Error);
                 }
             }
             catch (Exception ex)
@@ -276,7 +276,7 @@ namespace FenriZo
                 string strPMItemObjId = "";
                 string result = "", errType = "", errMsg = "";
                 Hyperlink objHyperlink = sender as Hyperlink;
-                RFIListItems objRFIListItems = (RFIListItems)objHyperlink.DataContext; ;
+                RFIListItems objRFIListItems = (RFIListItems)objHyperlink.DataContext;
                 if (objRFIListItems != null)
                 {
                     strPMItemObjId = objRFIListItems.pmItem.TempPMObjId;
