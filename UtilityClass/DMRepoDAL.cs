@@ -1471,7 +1471,8 @@ namespace UtilityClass
                             using (var streamContent = new StreamContent(fs))
                             {
                                 string today = DateTime.Now.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-                                StringContent fileDetailsContent = new StringContent("{   \"PmdId\":" + new JavaScriptSerializer().Serialize(_pmdID) + "  ,\"PmdTitle\":" + new JavaScriptSerializer().Serialize(System.IO.Path.GetFileNameWithoutExtension(_filePath)) + ",\"PmdDesc1\": \"STRUCTURAL\",\"PmdDesc2\": \"DESCRIPTION 2 FIELD\",\"PmdProjUuid\": " + new JavaScriptSerializer().Serialize(_projUUID) + ",\"PmdTypeCode\": \"BIM\",\"PmdrComment\": \"RevisionNumber 0 \",\"PmdrRcvdDate\": \"" + today + "\",\"PmdrRevDate\": \"" + today + "\"}");
+                                JavaScriptSerializer serializer = new JavaScriptSerializer();
+                                StringContent fileDetailsContent = new StringContent("{   \"PmdId\":" + serializer.Serialize(_pmdID) + "  ,\"PmdTitle\":" + serializer.Serialize(System.IO.Path.GetFileNameWithoutExtension(_filePath)) + ",\"PmdDesc1\": \"STRUCTURAL\",\"PmdDesc2\": \"DESCRIPTION 2 FIELD\",\"PmdProjUuid\": " + serializer.Serialize(_projUUID) + ",\"PmdTypeCode\": \"BIM\",\"PmdrComment\": \"RevisionNumber 0 \",\"PmdrRcvdDate\": \"" + today + "\",\"PmdrRevDate\": \"" + today + "\"}");
                                 content.Add(fileDetailsContent, "fileDetails");
                                 content.Add(streamContent, "document-content-file", System.IO.Path.GetFileName(_filePath));
                                 using (var message = await client.PostAsync(uploadUri.ToString(), content).ConfigureAwait(false))
